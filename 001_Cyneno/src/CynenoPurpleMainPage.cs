@@ -28,7 +28,7 @@ namespace Cyneno
             // Turns off the iOS safe area and hides the navigation bar, so the main layout draws
             // over the full screen.
             On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(false);
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             Content = CynenoPurpleMainLayout.Instance;
             
             // The layout's rectangle is recomputed on every size change, such as rotation, and

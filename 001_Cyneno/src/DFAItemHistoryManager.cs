@@ -502,7 +502,7 @@ namespace Cyneno
                 // Any non-null parsed response counts as success.
                 if (responseItemHistory != null)
                 {
-                    responseItemHistory.Id = responseItemHistory.Id;
+                    itemHistory.Id = responseItemHistory.Id;
                     return true;
                 }
                 return false;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using Lottie.Forms;
 
 using Cyneno.Modules.Auth;
 using Cyneno.Modules.Data;

@@ -1,7 +1,6 @@
 using Cyneno.Modules.Auth;
 using Cyneno.Modules.Utility;
 using Cyneno.ThemePurple;
-using Cyneno.ThemePurple.Drawables;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

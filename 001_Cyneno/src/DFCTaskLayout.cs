@@ -6,7 +6,6 @@ using Cyneno.Modules.NotificationTest;
 using Cyneno.Modules.Utility;
 using Cyneno.Localization;
 using Cyneno.ThemePurple;
-using Cyneno.ThemePurple.Drawables;
 
 namespace Cyneno
 {

@@ -176,7 +176,7 @@ namespace Cyneno
                 await SelectWizardItems();
             }
 
-            string seletctedType = DFDConstants.ITEMTYPE_DREAM;
+            string seletctedType = DFConstants.ITEMTYPE_DREAM;
             List<DFMDataWizardItemViewModel> resultList = new List<DFMDataWizardItemViewModel>();
             List<DFMDataWizardItemViewModel> wizardItemViewModelList = WizardItemList;
 
