@@ -1,0 +1,7 @@
+namespace Cyneno.ThemePurple
+{
+    public static class PurpleCommonString
+    {
+        public const string Cancel_text = "Cancel";
+    }
+}
