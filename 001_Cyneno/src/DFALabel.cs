@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Cyneno
+{
+    public class DFALabel : Label
+    {
+    }
+}

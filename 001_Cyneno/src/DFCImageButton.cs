@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace Cyneno
+{
+    public class DFCImageButton : ImageButton
+    {
+        public DFCImageButton()
+        {
+            BackgroundColor = Color.Transparent;
+            Aspect = Aspect.AspectFit;
+        }
+    }
+}
