@@ -15,11 +15,11 @@ namespace Cyneno
 
         public static readonly Color ColorDreamDetailBackground = Color.FromHex("#F7F3FC");
         public static readonly Color ColorDreamDetailMilestoneProgress = Color.FromHex("#8C4ECB");
-        public static readonly Color ColorDreamDetailProgressBackground = Color.FromHex("#E4D9F1");
+        public static readonly Color ColorDreamDetailProgressBackground = Color.FromHex("#C7AEE6");
         public static readonly Color ColorDreamDetailProgressText = Color.FromHex("#FFFFFF");
 
         public static readonly Color ColorFacebook = Color.FromHex("#3B5998");
-        public static readonly Color ColorGoogle = Color.FromHex("#FFFFFF");
+        public static readonly Color ColorGoogle = Color.FromHex("#4285F4");
         public static readonly Color ColorIntroBackground = Color.FromHex("#FFFFFF");
         public static readonly Color ColorIntroDarkText = Color.FromHex("#2E2340");
         public static readonly Color ColorIntroGrayText = Color.FromHex("#8E879B");
