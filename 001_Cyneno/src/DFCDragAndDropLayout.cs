@@ -133,7 +133,7 @@ namespace Cyneno
             _rightButtonLabel.Layout(right);
 
             var addSize = back.Height * 1.5;
-            _addButton.Layout(new Rectangle(x + width - addSize - side, y + height - CynenoDesignItemList.BottomGradientHeight.Value - addSize, addSize, addSize));
+            _addButton.Layout(new Rectangle(x + width - addSize - back.X * 2, y + height - CynenoDesignItemList.BottomGradientHeight.Value - addSize, addSize, addSize));
 
             base.LayoutChildren(x, y, width, height);
         }

@@ -10,7 +10,7 @@ namespace Cyneno
     /// </summary>
     public class DFCPurpleScrollAlertLayout : DFALayout
     {
-        private const double Margin = 24;
+        private const double TextMargin = 24;
 
         public event EventHandler OnCompleted;
 
@@ -30,7 +30,7 @@ namespace Cyneno
             };
             _scrollView = new ScrollView
             {
-                Padding = new Thickness(Margin, Margin, Margin, 0),
+                Padding = new Thickness(TextMargin, TextMargin, TextMargin, 0),
                 Content = _textLabel
             };
             Children.Add(_scrollView);
@@ -72,17 +72,17 @@ namespace Cyneno
         /// </summary>
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
         {
-            var textHeight = _textLabel.Measure(widthConstraint - Margin * 2, double.PositiveInfinity).Request.Height;
+            var textHeight = _textLabel.Measure(widthConstraint - TextMargin * 2, double.PositiveInfinity).Request.Height;
             var buttonHeight = _button.Measure(widthConstraint, double.PositiveInfinity).Request.Height;
-            var height = Math.Min(Margin + textHeight + buttonHeight + Margin, heightConstraint);
+            var height = Math.Min(TextMargin + textHeight + buttonHeight + TextMargin, heightConstraint);
             return new SizeRequest(new Size(widthConstraint, height));
         }
 
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
             var buttonHeight = Math.Max(_button.Measure(width, height).Request.Height, 0);
-            _scrollView.Layout(new Rectangle(x, y, width, height - buttonHeight - Margin));
-            _button.Layout(new Rectangle(x + width - 120 - Margin, y + height - buttonHeight - Margin / 2, 120, buttonHeight));
+            _scrollView.Layout(new Rectangle(x, y, width, height - buttonHeight - TextMargin));
+            _button.Layout(new Rectangle(x + width - 120 - TextMargin, y + height - buttonHeight - TextMargin / 2, 120, buttonHeight));
         }
     }
 }
