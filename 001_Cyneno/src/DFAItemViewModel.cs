@@ -288,8 +288,8 @@ namespace Cyneno
         }
 
         /// <summary>
-        /// Backed by the model's TempCategory, not looked up in the manager's tag list, so it shows
-        /// whatever was last stored there.
+        /// Backed by the model's TempCategory, which reads and sets the item's tag in the manager's
+        /// tag list.
         /// </summary>
         public string AbsoluteCategory
         {
