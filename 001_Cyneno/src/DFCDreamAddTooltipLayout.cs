@@ -32,6 +32,7 @@ namespace Cyneno
             var tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) => IsVisible = false;
             GestureRecognizers.Add(tap);
+            _label.GestureRecognizers.Add(tap);
         }
 
         public override void OnAppearing()
@@ -46,9 +47,13 @@ namespace Cyneno
 
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
+            // A text taller than the box grows the bubble upwards, keeping its bottom edge.
             const double padding = 12d;
-            _bubble.Layout(new Rectangle(x, y, width, height));
-            _label.Layout(new Rectangle(x + padding, y + padding, width - 2 * padding, height - 2 * padding));
+            double labelHeight = Math.Max(height - 2 * padding,
+                _label.Measure(width - 2 * padding, double.PositiveInfinity).Request.Height);
+            double top = y + height - labelHeight - 2 * padding;
+            _bubble.Layout(new Rectangle(x, top, width, labelHeight + 2 * padding));
+            _label.Layout(new Rectangle(x + padding, top + padding, width - 2 * padding, labelHeight));
         }
     }
 }

@@ -74,9 +74,12 @@ namespace Cyneno
 
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
+            // The pill is centred and as wide as its text plus a margin.
+            double pillWidth = Math.Min(width, _label.Measure(width, height).Request.Width + 2 * height);
+            var pill = new Rectangle(x + (width - pillWidth) * 0.5, y, pillWidth, height);
             _background.CornerRadius = height * 0.5;
-            _background.Layout(new Rectangle(x, y, width, height));
-            _label.Layout(new Rectangle(x, y, width, height));
+            _background.Layout(pill);
+            _label.Layout(pill);
         }
     }
 }

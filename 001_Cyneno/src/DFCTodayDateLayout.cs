@@ -26,8 +26,8 @@ namespace Cyneno
 
             _datePicker = new DatePicker
             {
-                Format = "ddd, MMM d, yyyy",
-                FontSize = 16,
+                Format = "ddd, MMM d",
+                FontSize = 15,
                 TextColor = DFTheme.ColorListDarkText,
                 BackgroundColor = Color.Transparent
             };
@@ -84,7 +84,7 @@ namespace Cyneno
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
             const double arrowWidth = 36d;
-            const double todayWidth = 64d;
+            const double todayWidth = 56d;
             _previousLabel.Layout(new Rectangle(x, y, arrowWidth, height));
             _datePicker.Layout(new Rectangle(x + arrowWidth, y, width - 2 * arrowWidth - todayWidth, height));
             _nextLabel.Layout(new Rectangle(x + width - arrowWidth - todayWidth, y, arrowWidth, height));
