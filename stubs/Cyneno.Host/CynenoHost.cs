@@ -19,12 +19,16 @@ namespace Cyneno.Host
     {
         private static CynenoHost _current;
 
-        private CynenoHost(PhonePlatform platform)
+        private CynenoHost(PhonePlatform platform, HostOptions options)
         {
             Platform = platform;
+            Options = options;
         }
 
         public PhonePlatform Platform { get; }
+
+        /// <summary>The options the host started with; the sign-ins read Name and Email when called.</summary>
+        public HostOptions Options { get; }
 
         /// <summary>
         /// Sets up the data folder, the server root and the platform services, creates App and
@@ -59,7 +63,7 @@ namespace Cyneno.Host
                 return 0;
             });
             platform.Start(() => App.Instance);
-            return _current = new CynenoHost(platform);
+            return _current = new CynenoHost(platform, options);
         }
 
         /// <summary>

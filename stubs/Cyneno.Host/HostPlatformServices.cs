@@ -67,7 +67,7 @@ namespace Cyneno.Host
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             Task.FromResult<Stream>(Stream.Null);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostIsolatedStorage();
 
         public void OpenUriAction(Uri uri) => HostLog.Notice("open " + uri);
 
