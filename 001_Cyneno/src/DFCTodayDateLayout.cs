@@ -21,8 +21,6 @@ namespace Cyneno
         public DFCTodayDateLayout()
         {
             _previousLabel = NewTapLabel("‹", 26, (s, e) => _datePicker.Date = _datePicker.Date.AddDays(-1));
-            _nextLabel = NewTapLabel("›", 26, (s, e) => _datePicker.Date = _datePicker.Date.AddDays(1));
-            _todayLabel = NewTapLabel(LocalString.Today_text, 14, (s, e) => _datePicker.Date = DateTime.Today);
 
             _datePicker = new DatePicker
             {
@@ -33,6 +31,9 @@ namespace Cyneno
             };
             _datePicker.DateSelected += OnDateSelected;
             Children.Add(_datePicker);
+
+            _nextLabel = NewTapLabel("›", 26, (s, e) => _datePicker.Date = _datePicker.Date.AddDays(1));
+            _todayLabel = NewTapLabel(LocalString.Today_text, 14, (s, e) => _datePicker.Date = DateTime.Today);
         }
 
         private Label NewTapLabel(string text, double fontSize, EventHandler handler)
