@@ -51,6 +51,8 @@ namespace Cyneno.Host
                 return 0;
             });
             WaitIdle();
+            // Commands name the elements of the last screen: the first one is rendered here.
+            Screen();
         }
 
         /// <summary>

@@ -172,7 +172,7 @@ namespace Cyneno.Host
             {
                 Number(new Target { View = (View)e });
             }
-            Line(e, text);
+            Line(e, text, !inRow);
             var childMark = _sb.Length;
             Children(e, depth + 1);
             if (!input && text == null && _sb.Length == childMark)
@@ -187,17 +187,17 @@ namespace Cyneno.Host
             _sb.Append('[').Append(_targets.Count).Append("] ");
         }
 
-        private void Line(Element e, string text)
+        private void Line(Element e, string text, bool gestures = true)
         {
             _sb.Append(Name(e));
             if (text != null)
             {
                 _sb.Append(": ").Append(text);
             }
-            var gestures = Gestures(e is ViewCell cell ? cell.View : e);
-            if (gestures != null)
+            var names = gestures ? Gestures(e is ViewCell cell ? cell.View : e) : null;
+            if (names != null)
             {
-                _sb.Append(' ').Append(gestures);
+                _sb.Append(' ').Append(names);
             }
             if (e is VisualElement v && !v.IsEnabled)
             {
