@@ -28,6 +28,7 @@ namespace Cyneno.Host
             public int Index;
             public SelectableItemsView Items;
             public object Item;
+            public Span Span;
         }
 
         private readonly List<Target> _targets = new List<Target>();
@@ -173,6 +174,16 @@ namespace Cyneno.Host
                 Number(new Target { View = (View)e });
             }
             Line(e, text, !inRow);
+            if (e is Label label && label.FormattedText != null)
+            {
+                // A span with its own tap (a link inside a text) takes taps of its own.
+                foreach (var span in label.FormattedText.Spans.Where(sp => sp.GestureRecognizers.OfType<TapGestureRecognizer>().Any()))
+                {
+                    _sb.Append(' ', (depth + 1) * 2);
+                    Number(new Target { View = label, Span = span });
+                    _sb.Append("Span: ").Append(Clean(span.Text)).AppendLine(" {tap}");
+                }
+            }
             var childMark = _sb.Length;
             Children(e, depth + 1);
             if (!input && text == null && _sb.Length == childMark)
@@ -447,7 +458,8 @@ namespace Cyneno.Host
         private static string Tap(Target target)
         {
             var view = target.View;
-            var taps = view?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() ?? new List<TapGestureRecognizer>();
+            var recognizers = target.Span != null ? target.Span.GestureRecognizers : view?.GestureRecognizers;
+            var taps = recognizers?.OfType<TapGestureRecognizer>().ToList() ?? new List<TapGestureRecognizer>();
             if (taps.Count > 0)
             {
                 foreach (var tap in taps.Any(t => t.NumberOfTapsRequired == 1) ? taps.Where(t => t.NumberOfTapsRequired == 1) : taps)
