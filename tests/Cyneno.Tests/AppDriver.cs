@@ -37,9 +37,11 @@ namespace Cyneno.Tests
         /// <summary>
         /// The number of the last element showing the text, or of its nearest numbered ancestor.
         /// </summary>
-        public static int Find(string text)
+        public static int Find(string text) => Find(Screen, text);
+
+        public static int Find(string screen, string text)
         {
-            var lines = Screen.Split('\n');
+            var lines = screen.Split('\n');
             int index = Array.FindLastIndex(lines, l => l.Contains(text));
             Assert.True(index >= 0, "no \"" + text + "\" on the screen:\n" + string.Join("\n", lines));
             int indent = int.MaxValue;
