@@ -16,6 +16,7 @@ namespace Cyneno
         private readonly Label _descriptionLabel;
         private readonly Image _starImage;
         private DFAItemViewModel _viewModel;
+        private ItemsView _list;
 
         public DFCTodayItemLayout(string itemType)
         {
@@ -63,6 +64,32 @@ namespace Cyneno
         private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             DFAUpdate();
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (_list != null)
+            {
+                _list.PropertyChanged -= OnListPropertyChanged;
+            }
+            _list = Parent as ItemsView;
+            if (_list != null)
+            {
+                _list.PropertyChanged += OnListPropertyChanged;
+            }
+        }
+
+        /// <summary>
+        /// A reload (e.g. another day on Today) sets a new ItemsSource that may hold this row's view
+        /// model again, so the row shows the state for the current day.
+        /// </summary>
+        private void OnListPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ItemsView.ItemsSourceProperty.PropertyName)
+            {
+                DFAUpdate();
+            }
         }
 
         public override void DFAUpdate()
