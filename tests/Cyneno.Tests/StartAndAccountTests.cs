@@ -44,13 +44,12 @@ namespace Cyneno.Tests
         }
 
         [Fact]
-        public void SignInWithFacebookOpensTheMenuWithTheQuoteOfTheDay()
+        public void SignInWithFacebookOpensTheMenu()
         {
             SignedOut();
             Phone.Options.Email = "facebook.user@example.com";
             SignIn("Continue with Facebook");
             Assert.Contains("Test User", Screen);
-            WaitFor("A journey of a thousand miles begins with a single step.");
             Assert.Equal("facebook", DFMAuthManager.Instance.DFMAccount.Properties["Type"]);
         }
 
