@@ -8,7 +8,7 @@ namespace Cyneno
 {
     /// <summary>
     /// Edit-mode bar of the habit list: select all, and delete the selected habits after a
-    /// confirmation.
+    /// confirmation. The task and dream lists' bars are built on it.
     /// </summary>
     public class DFCHabitEditTabbarLayout : DFALayout
     {
@@ -55,11 +55,16 @@ namespace Cyneno
             {
                 return;
             }
+            ShowDeleteConfirmation();
+        }
+
+        protected virtual void ShowDeleteConfirmation()
+        {
             CynenoPurpleMainLayout.Instance.DisplayAlert("", LocalString.Delete_all_message,
                 LocalString.delete_confirm_text, PurpleCommonString.Cancel_text, OnDeleteConfirmed);
         }
 
-        private void OnDeleteConfirmed(object sender, EventArgs e)
+        protected void OnDeleteConfirmed(object sender, EventArgs e)
         {
             if (!(sender is CynenoPopupCallbackObject callback) || !callback.Result || ItemListView == null)
             {
@@ -68,10 +73,15 @@ namespace Cyneno
             var manager = DFAItemViewModelManager.Instance;
             foreach (var viewModel in manager.GetSelectedViewModelList(ItemListView.ViewType).ToList())
             {
-                viewModel.Deleted = 1;
-                manager.Remove(viewModel);
+                Delete(viewModel, callback);
             }
             ItemListView.DFASource = manager.GetVisibleViewModelList(ItemListView.ViewType);
+        }
+
+        protected virtual void Delete(DFAItemViewModel viewModel, CynenoPopupCallbackObject callback)
+        {
+            viewModel.Deleted = 1;
+            DFAItemViewModelManager.Instance.Remove(viewModel);
         }
 
         protected override void LayoutChildren(double x, double y, double width, double height)
