@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using Cyneno.Localization;
 using Xamarin.Forms;
 
@@ -11,7 +10,7 @@ namespace Cyneno
     /// popup (the edit page); otherwise it shows a check box under each day (the add page).
     /// showCaption puts the "Repeat days" caption on the left.
     /// </summary>
-    public class DFCHabitRepeatDaysLayout : DFALayout
+    public class DFCHabitRepeatDaysLayout : DFCItemDetailBoundLayout
     {
         private const int DayBits = 0b1111111;
 
@@ -20,10 +19,10 @@ namespace Cyneno
         private readonly Label _summaryLabel;
         private readonly Label[] _dayLabels = new Label[7];
         private readonly CheckBox[] _dayCheckBoxes = new CheckBox[7];
-        private DFAItemViewModel _viewModel;
         private bool _updating;
 
         public DFCHabitRepeatDaysLayout(bool openPopup, bool showCaption)
+            : base("Dayofweek")
         {
             HorizontalOptions = LayoutOptions.Center;
             _openPopup = openPopup;
@@ -72,42 +71,19 @@ namespace Cyneno
             }
         }
 
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-            }
-            _viewModel = BindingContext as DFAItemViewModel;
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged += OnViewModelPropertyChanged;
-            }
-            DFAUpdate();
-        }
-
-        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "Dayofweek")
-            {
-                DFAUpdate();
-            }
-        }
-
         public override void DFAUpdate()
         {
-            if (_viewModel == null)
+            if (ViewModel == null)
             {
                 return;
             }
             if (_openPopup)
             {
-                var days = DFCStringService.GenerateRepeatDaysString(_viewModel.Dayofweek);
+                var days = DFCStringService.GenerateRepeatDaysString(ViewModel.Dayofweek);
                 _summaryLabel.Text = string.IsNullOrEmpty(days) ? LocalString.Change_repeat_all_text : days;
                 return;
             }
-            int.TryParse(_viewModel.Dayofweek, out var mask);
+            int.TryParse(ViewModel.Dayofweek, out var mask);
             _updating = true;
             for (var i = 0; i < 7; i++)
             {
@@ -121,11 +97,11 @@ namespace Cyneno
         /// </summary>
         private void OnDayCheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            if (_updating || _viewModel == null)
+            if (_updating || ViewModel == null)
             {
                 return;
             }
-            int.TryParse(_viewModel.Dayofweek, out var mask);
+            int.TryParse(ViewModel.Dayofweek, out var mask);
             mask &= ~DayBits;
             for (var i = 0; i < 7; i++)
             {
@@ -134,7 +110,7 @@ namespace Cyneno
                     mask |= 1 << i;
                 }
             }
-            _viewModel.Dayofweek = mask.ToString();
+            ViewModel.Dayofweek = mask.ToString();
         }
 
         protected override void LayoutChildren(double x, double y, double width, double height)

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using Cyneno.Localization;
 using Xamarin.Forms;
 
@@ -10,7 +9,7 @@ namespace Cyneno
     /// button raises Completed with true while the bound item is not accomplished and with false
     /// while it is; its image shows the state.
     /// </summary>
-    public class DFCItemDetailActionLayout : DFALayout
+    public class DFCItemDetailActionLayout : DFCItemDetailBoundLayout
     {
         public event EventHandler<DFCBooleanEventArgs> Completed;
         public event EventHandler Deleted;
@@ -19,18 +18,18 @@ namespace Cyneno
         private readonly Button _doneButton;
         private readonly Button _deleteButton;
         private readonly Button _shareButton;
-        private DFAItemViewModel _viewModel;
 
         public DFCItemDetailActionLayout()
+            : base("Accomplished")
         {
             BackgroundColor = Color.White;
 
             _doneButton = CreateButton(LocalString.Done_text, "detailactiondoneoff");
             _doneButton.Clicked += (s, e) =>
             {
-                if (_viewModel != null)
+                if (ViewModel != null)
                 {
-                    Completed?.Invoke(this, new DFCBooleanEventArgs(_viewModel.Accomplished != 1));
+                    Completed?.Invoke(this, new DFCBooleanEventArgs(ViewModel.Accomplished != 1));
                 }
             };
             Children.Add(_doneButton);
@@ -57,37 +56,14 @@ namespace Cyneno
             };
         }
 
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-            }
-            _viewModel = BindingContext as DFAItemViewModel;
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged += OnViewModelPropertyChanged;
-            }
-            DFAUpdate();
-        }
-
-        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "Accomplished")
-            {
-                DFAUpdate();
-            }
-        }
-
         public override void DFAUpdate()
         {
-            if (_viewModel == null)
+            if (ViewModel == null)
             {
                 return;
             }
-            _doneButton.Text = _viewModel.Type == "habit" ? LocalString.Habit_formed_text : LocalString.Done_text;
-            _doneButton.ImageSource = _viewModel.Accomplished == 1 ? "detailactiondoneon" : "detailactiondoneoff";
+            _doneButton.Text = ViewModel.Type == "habit" ? LocalString.Habit_formed_text : LocalString.Done_text;
+            _doneButton.ImageSource = ViewModel.Accomplished == 1 ? "detailactiondoneon" : "detailactiondoneoff";
         }
 
         protected override void LayoutChildren(double x, double y, double width, double height)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using Cyneno.Localization;
 using Xamarin.Forms;
 
@@ -10,7 +9,7 @@ namespace Cyneno
     /// Category box of the detail pages: a caption and a picker that sets the bound item's
     /// AbsoluteCategory.
     /// </summary>
-    public class DFCItemDetailCategoryLayout : DFALayout
+    public class DFCItemDetailCategoryLayout : DFCItemDetailBoundLayout
     {
         /// <summary>
         /// Category names as stored in the item tags and asked of the example service, in picker
@@ -30,10 +29,10 @@ namespace Cyneno
 
         private readonly Label _captionLabel;
         private readonly Picker _picker;
-        private DFAItemViewModel _viewModel;
         private bool _updating;
 
         public DFCItemDetailCategoryLayout()
+            : base("AbsoluteCategory")
         {
             HorizontalOptions = LayoutOptions.Center;
 
@@ -67,47 +66,24 @@ namespace Cyneno
             };
         }
 
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-            }
-            _viewModel = BindingContext as DFAItemViewModel;
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged += OnViewModelPropertyChanged;
-            }
-            DFAUpdate();
-        }
-
-        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "AbsoluteCategory")
-            {
-                DFAUpdate();
-            }
-        }
-
         public override void DFAUpdate()
         {
-            if (_viewModel == null)
+            if (ViewModel == null)
             {
                 return;
             }
             _updating = true;
-            _picker.SelectedIndex = Array.IndexOf(Categories, _viewModel.AbsoluteCategory);
+            _picker.SelectedIndex = Array.IndexOf(Categories, ViewModel.AbsoluteCategory);
             _updating = false;
         }
 
         private void OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            if (_updating || _viewModel == null || _picker.SelectedIndex < 0)
+            if (_updating || ViewModel == null || _picker.SelectedIndex < 0)
             {
                 return;
             }
-            _viewModel.AbsoluteCategory = Categories[_picker.SelectedIndex];
+            ViewModel.AbsoluteCategory = Categories[_picker.SelectedIndex];
         }
 
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)

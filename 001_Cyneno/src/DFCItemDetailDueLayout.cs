@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using Cyneno.Localization;
 using Xamarin.Forms;
@@ -11,16 +10,16 @@ namespace Cyneno
     /// picker (shown while a date is set; "No due date" otherwise). The bound item's Due is
     /// written as "yyyy-MM-dd 23:59:59", the end of the chosen day.
     /// </summary>
-    public class DFCItemDetailDueLayout : DFALayout
+    public class DFCItemDetailDueLayout : DFCItemDetailBoundLayout
     {
         private readonly Label _captionLabel;
         private readonly CheckBox _dueCheckBox;
         private readonly DatePicker _datePicker;
         private readonly Label _noDueLabel;
-        private DFAItemViewModel _viewModel;
         private bool _updating;
 
         public DFCItemDetailDueLayout()
+            : base("Due")
         {
             HorizontalOptions = LayoutOptions.Center;
 
@@ -52,36 +51,13 @@ namespace Cyneno
             Children.Add(_noDueLabel);
         }
 
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-            }
-            _viewModel = BindingContext as DFAItemViewModel;
-            if (_viewModel != null)
-            {
-                _viewModel.PropertyChanged += OnViewModelPropertyChanged;
-            }
-            DFAUpdate();
-        }
-
-        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "Due")
-            {
-                DFAUpdate();
-            }
-        }
-
         public override void DFAUpdate()
         {
-            if (_viewModel == null)
+            if (ViewModel == null)
             {
                 return;
             }
-            var hasDue = DateTime.TryParse(_viewModel.Due, out var due);
+            var hasDue = DateTime.TryParse(ViewModel.Due, out var due);
             _updating = true;
             _dueCheckBox.IsChecked = hasDue;
             _datePicker.Date = hasDue ? due.Date : DateTime.Today;
@@ -92,20 +68,20 @@ namespace Cyneno
 
         private void OnCheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            if (_updating || _viewModel == null)
+            if (_updating || ViewModel == null)
             {
                 return;
             }
-            _viewModel.Due = e.Value ? FormatDue(_datePicker.Date) : null;
+            ViewModel.Due = e.Value ? FormatDue(_datePicker.Date) : null;
         }
 
         private void OnDateSelected(object sender, DateChangedEventArgs e)
         {
-            if (_updating || _viewModel == null)
+            if (_updating || ViewModel == null)
             {
                 return;
             }
-            _viewModel.Due = FormatDue(e.NewDate);
+            ViewModel.Due = FormatDue(e.NewDate);
         }
 
         private static string FormatDue(DateTime date)
