@@ -157,6 +157,25 @@ namespace Cyneno.Tests
         }
 
         [Fact]
+        public void SleepAndResumeAreReportedAndResumeRefreshesThePage()
+        {
+            AtMenu();
+            Tap("Task");
+            string task = "Made while asleep " + Guid.NewGuid().ToString("N")[..6];
+            Run("sleep");
+            Main(() => DFAItemModelManager.Instance.AddItem(new DFAItemModel
+            {
+                Idowner = DFMAuthManager.Instance.DFMUser.Id, TempID = DFUtility.GetTempID(), TemporaryID = true,
+                Type = "task", Description = task, Category = "General"
+            }));
+            Assert.DoesNotContain(task, Screen);
+            Run("resume");
+            Assert.Contains(task, Screen);
+            Assert.Contains(Cyneno.Host.HostLog.Lines, l => l == "analytics: df_app_sleep");
+            Assert.Contains(Cyneno.Host.HostLog.Lines, l => l == "analytics: df_app_resume");
+        }
+
+        [Fact]
         public void SignOutFromTheSettingsGoesBackToTheLandingPage()
         {
             AtMenu();
