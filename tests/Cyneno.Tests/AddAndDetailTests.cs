@@ -1,6 +1,3 @@
-using System.Net.Http.Headers;
-using System.Text.Json;
-using System.Text.RegularExpressions;
 using Cyneno.Modules.Auth;
 using Cyneno.Server;
 using Xunit;
@@ -17,25 +14,6 @@ namespace Cyneno.Tests
 
         private static DFAItemViewModel Local(string type, string description) =>
             Main(() => DFAItemViewModelManager.Instance.GetViewModelList(type).FirstOrDefault(v => v.Description == description));
-
-        /// <summary>
-        /// The number of the first element after (step 1) or before (step -1) the last line showing text: a
-        /// check box beside its label.
-        /// </summary>
-        private static int Beside(string text, int step)
-        {
-            var lines = Screen.Split('\n');
-            int i = Array.FindLastIndex(lines, l => l.Contains(text));
-            Assert.True(i >= 0, "no \"" + text + "\" on the screen:\n" + string.Join("\n", lines));
-            Match number;
-            do
-            {
-                i += step;
-                number = Regex.Match(lines[i], @"^\s*\[(\d+)\]");
-            }
-            while (!number.Success);
-            return int.Parse(number.Groups[1].Value);
-        }
 
         private static void AddDream(string description)
         {
@@ -68,15 +46,11 @@ namespace Cyneno.Tests
         }
 
         /// <summary>Uploads what waits (parents first, so twice) and reads the user's records on the server.</summary>
-        private static List<T> OnServer<T>(string route)
+        private static List<T> SyncedOnServer<T>(string route)
         {
             SyncNow();
             SyncNow();
-            using var http = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Post, CynenoFixture.ApiRoot + route);
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", DFMAuthManager.Instance.DFMAccount.Properties["access_token"]);
-            var body = http.Send(request).Content.ReadAsStringAsync().Result;
-            return JsonSerializer.Deserialize<List<T>>(body, new JsonSerializerOptions(JsonSerializerDefaults.Web));
+            return OnServer<T>(route);
         }
 
         [Fact]
@@ -101,9 +75,9 @@ namespace Cyneno.Tests
             var dream = Main(() => DFAItemViewModelManager.Instance.GetViewModelList("dream").Single(v => v.Description == "Visit Japan"));
             Assert.Equal(("2031-05-06 23:59:59", "Travel"), Main(() => (dream.Due, dream.AbsoluteCategory)));
 
-            var item = OnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == "Visit Japan");
+            var item = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == "Visit Japan");
             Assert.Equal(("dream", "2031-05-06 23:59:59"), (item.Type, item.Due));
-            Assert.Contains(OnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Travel");
+            Assert.Contains(SyncedOnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Travel");
         }
 
         [Fact]
@@ -163,9 +137,9 @@ namespace Cyneno.Tests
 
             var dream = Local("dream", renamed);
             Assert.Equal(("Start in May", 1, "Wealth"), Main(() => (dream.Note, dream.Accomplished, dream.AbsoluteCategory)));
-            var item = OnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Id == dream.Id);
+            var item = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Id == dream.Id);
             Assert.Equal((renamed, "Start in May", 1), (item.Description, item.Note, item.Accomplished));
-            Assert.Contains(OnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Wealth");
+            Assert.Contains(SyncedOnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Wealth");
         }
 
         [Fact]
@@ -183,7 +157,7 @@ namespace Cyneno.Tests
             Assert.Contains("1 / 2", Screen);
 
             var dream = Local("dream", description);
-            var milestones = OnServer<Item>(DFMAuthConstants.ItemSelect).Where(i => i.Type == "milestone" && i.Iditem == dream.Id)
+            var milestones = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Where(i => i.Type == "milestone" && i.Iditem == dream.Id)
                 .OrderBy(i => i.Priority).Select(i => (i.Description, i.Accomplished));
             Assert.Equal(new[] { ("First step", 1), ("Second step", 0) }, milestones);
         }
@@ -210,7 +184,7 @@ namespace Cyneno.Tests
             Assert.Contains("Label: " + task, screen);
 
             var dream = Local("dream", description);
-            var items = OnServer<Item>(DFMAuthConstants.ItemSelect);
+            var items = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect);
             Assert.Equal(dream.Id, items.Single(i => i.Description == habit).Iditem);
             Assert.Equal(dream.Id, items.Single(i => i.Description == task).Iditem);
         }
@@ -246,7 +220,7 @@ namespace Cyneno.Tests
             Tap("Habit formed");
             Assert.Equal(0, viewModel.Accomplished);
 
-            var item = OnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == habit);
+            var item = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == habit);
             Assert.Equal(("96", Local("dream", dream).Id), (item.Dayofweek, item.Iditem));
         }
 
@@ -268,10 +242,10 @@ namespace Cyneno.Tests
             var viewModel = Local("task", task);
             Assert.Equal(1, viewModel.Accomplished);
 
-            var item = OnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == task);
+            var item = SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Single(i => i.Description == task);
             Assert.Equal(("2030-01-02 23:59:59", Local("dream", dream).Id, "Call Ann", 1), (item.Due, item.Iditem, item.Note, item.Accomplished));
-            Assert.Contains(OnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Career");
-            Assert.Contains(OnServer<ItemHistory>(DFMAuthConstants.ItemHistorySelect), h => h.Iditem == item.Id && h.Accomplished == 1);
+            Assert.Contains(SyncedOnServer<ItemTag>(DFMAuthConstants.ItemTagSelect), t => t.Iditem == item.Id && t.Description == "Career");
+            Assert.Contains(SyncedOnServer<ItemHistory>(DFMAuthConstants.ItemHistorySelect), h => h.Iditem == item.Id && h.Accomplished == 1);
 
             Tap(task);
             Assert.Contains("detailactiondoneoff", Tap("detailactiondoneon"));
@@ -319,7 +293,7 @@ namespace Cyneno.Tests
             Assert.DoesNotContain(task2, Tap("Delete"));
 
             var ids = items.Select(i => i.Id).ToList();
-            Assert.All(OnServer<Item>(DFMAuthConstants.ItemSelect).Where(i => ids.Contains(i.Id)), i => Assert.Equal(1, i.Deleted));
+            Assert.All(SyncedOnServer<Item>(DFMAuthConstants.ItemSelect).Where(i => ids.Contains(i.Id)), i => Assert.Equal(1, i.Deleted));
         }
 
         [Fact]

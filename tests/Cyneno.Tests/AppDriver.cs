@@ -1,6 +1,8 @@
+using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using Cyneno.Host;
 using Cyneno.Modules.Auth;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace Cyneno.Tests
@@ -56,6 +58,25 @@ namespace Cyneno.Tests
             throw new Xunit.Sdk.XunitException("\"" + text + "\" takes no input:\n" + string.Join("\n", lines));
         }
 
+        /// <summary>
+        /// The number of the first element after (step 1) or before (step -1) the last line showing text: a
+        /// check box beside its label.
+        /// </summary>
+        public static int Beside(string text, int step)
+        {
+            var lines = Screen.Split('\n');
+            int i = Array.FindLastIndex(lines, l => l.Contains(text));
+            Assert.True(i >= 0, "no \"" + text + "\" on the screen:\n" + string.Join("\n", lines));
+            Match number;
+            do
+            {
+                i += step;
+                number = Regex.Match(lines[i], @"^\s*\[(\d+)\]");
+            }
+            while (!number.Success);
+            return int.Parse(number.Groups[1].Value);
+        }
+
         public static string Tap(string text) => Run("tap " + Find(text));
 
         public static string Type(string text, string value) => Run("type " + Find(text) + " " + value);
@@ -96,6 +117,20 @@ namespace Cyneno.Tests
             Tap(button);
             WaitFor("Quote of the day");
         }
+
+        /// <summary>A signed POST to the server as the signed-in user; gives the reply's text.</summary>
+        public static string ServerPost(string route, string body = null)
+        {
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", DFMAuthManager.Instance.DFMAccount.Properties["access_token"]);
+            var content = body == null ? null : new StringContent(body, System.Text.Encoding.UTF8, "application/json");
+            var reply = http.PostAsync(CynenoFixture.ApiRoot + route, content).Result;
+            Assert.True(reply.IsSuccessStatusCode, route + ": " + reply.StatusCode);
+            return reply.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>The signed-in user's records on the server, from a select route.</summary>
+        public static List<T> OnServer<T>(string route) => JsonConvert.DeserializeObject<List<T>>(ServerPost(route));
 
         /// <summary>Sends what waits for upload and pulls the server's copy, as the 20-second timer does.</summary>
         public static void SyncNow()

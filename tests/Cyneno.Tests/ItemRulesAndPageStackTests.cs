@@ -1,4 +1,3 @@
-using System.Net.Http.Headers;
 using Cyneno.Modules.Auth;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -48,24 +47,12 @@ namespace Cyneno.Tests
             return item;
         }
 
-        private static string Post(string route, string body = null)
-        {
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", DFMAuthManager.Instance.DFMAccount.Properties["access_token"]);
-            var content = body == null ? null : new StringContent(body, System.Text.Encoding.UTF8, "application/json");
-            var reply = http.PostAsync(CynenoFixture.ApiRoot + route, content).Result;
-            Assert.True(reply.IsSuccessStatusCode, route + ": " + reply.StatusCode);
-            return reply.Content.ReadAsStringAsync().Result;
-        }
-
-        private static List<Row> ServerRows(string route) => JsonConvert.DeserializeObject<List<Row>>(Post(route));
-
         /// <summary>Another device saves the item with another description.</summary>
         private static void EditOnServer(DFAItemModel item, string description)
         {
             var json = JObject.Parse(Main(() => JsonConvert.SerializeObject(item)));
             json["Description"] = description;
-            Post(DFMAuthConstants.ItemInsertOrUpdate, json.ToString());
+            ServerPost(DFMAuthConstants.ItemInsertOrUpdate, json.ToString());
         }
 
         private static void SyncUntil(Func<bool> done, string what)
@@ -95,7 +82,7 @@ namespace Cyneno.Tests
             Assert.Equal(milestones, Main(() => DFAItemModelManager.Instance.GetItemModelListByIditem(dream.Id)));
             Assert.Equal(2, Main(() => DFAItemViewModelManager.Instance.GetViewModelListCount("milestone", dream.Id)));
             Assert.Equal(new[] { name + " step 1", name + " step 2" },
-                ServerRows(DFMAuthConstants.ItemSelect).Where(r => r.Iditem == dream.Id && r.Deleted == 0).Select(r => r.Description).OrderBy(d => d));
+                OnServer<Row>(DFMAuthConstants.ItemSelect).Where(r => r.Iditem == dream.Id && r.Deleted == 0).Select(r => r.Description).OrderBy(d => d));
         }
 
         [Fact]
@@ -120,7 +107,7 @@ namespace Cyneno.Tests
 
             Run("back");
             SyncUntil(() => !dream.UpdateDBRemote, "edit uploaded");
-            Assert.Equal(name + " B", ServerRows(DFMAuthConstants.ItemSelect).Single(r => r.Id == dream.Id).Description);
+            Assert.Equal(name + " B", OnServer<Row>(DFMAuthConstants.ItemSelect).Single(r => r.Id == dream.Id).Description);
         }
 
         [Fact]
@@ -137,7 +124,7 @@ namespace Cyneno.Tests
             SyncNow();
 
             Assert.Equal("Travel", Main(() => task.AbsoluteCategory));
-            Assert.Equal("Travel", ServerRows(DFMAuthConstants.ItemTagSelect).Single(r => r.Iditem == task.Id).Description);
+            Assert.Equal("Travel", OnServer<Row>(DFMAuthConstants.ItemTagSelect).Single(r => r.Iditem == task.Id).Description);
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Net.Http.Headers;
 using Cyneno.Modules.Auth;
 using Newtonsoft.Json;
 using Xunit;
@@ -34,13 +33,6 @@ namespace Cyneno.Tests
         private static void TapCheckOf(string description) => Run("tap " + CheckOf(description).Item1);
 
         /// <summary>Toggles the switch shown after the label.</summary>
-        private static void ToggleAfter(string label)
-        {
-            var lines = Screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.Contains(label));
-            Run("toggle " + lines[i + 1].Trim().Split(' ')[0].Trim('[', ']'));
-        }
-
         /// <summary>Whether first shows above second.</summary>
         private static bool Above(string first, string second)
         {
@@ -65,15 +57,6 @@ namespace Cyneno.Tests
             WaitFor(description);
         }
 
-        private static List<T> FromServer<T>(string route)
-        {
-            using var client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization =
-                new AuthenticationHeaderValue("Bearer", DFMAuthManager.Instance.DFMAccount.Properties["access_token"]);
-            var reply = client.PostAsync(CynenoFixture.ApiRoot + route, null).Result;
-            return JsonConvert.DeserializeObject<List<T>>(reply.Content.ReadAsStringAsync().Result);
-        }
-
         [Fact]
         public void CheckingAHabitOnTodayAndOnAnotherDayRecordsThoseDaysAndUploadsThem()
         {
@@ -87,11 +70,11 @@ namespace Cyneno.Tests
             Assert.Equal("itemcheckon", CheckOf(habit).Item2);
 
             // "Show checked" off hides the habit on the day it is checked only.
-            ToggleAfter("Show checked");
+            Run("toggle " + Beside("Show checked", 1));
             Assert.DoesNotContain(habit, Screen);
             Tap("›");
             Assert.Equal("itemcheckoff", CheckOf(habit).Item2);
-            ToggleAfter("Show checked");
+            Run("toggle " + Beside("Show checked", 1));
             // Checking a day again changes its one record.
             TapCheckOf(habit);
             TapCheckOf(habit);
@@ -106,7 +89,7 @@ namespace Cyneno.Tests
             var local = Main(() => DFAItemHistoryManager.Instance.GetItemHistoryListByIditem(id));
             Assert.Equal(days, local.Select(h => h.Date).OrderBy(d => d));
             Assert.All(local, h => Assert.Equal(1, h.Checked));
-            var remote = FromServer<DFAItemHistory>(DFMAuthConstants.ItemHistorySelect).Where(h => h.Iditem == id);
+            var remote = OnServer<DFAItemHistory>(DFMAuthConstants.ItemHistorySelect).Where(h => h.Iditem == id);
             Assert.Equal(days, remote.Where(h => h.Checked == 1).Select(h => h.Date).OrderBy(d => d));
         }
 
@@ -165,17 +148,17 @@ namespace Cyneno.Tests
 
             // The star follows the check button in the row.
             Run("tap " + (CheckOf(general).Item1 + 1));
-            ToggleAfter("Starred only");
+            Run("toggle " + Beside("Starred only", 1));
             Assert.Contains(general, Screen);
             Assert.DoesNotContain(health, Screen);
-            ToggleAfter("Starred only");
+            Run("toggle " + Beside("Starred only", 1));
             Assert.Contains(health, Screen);
 
             TapCheckOf(health);
-            ToggleAfter("Show accomplished");
+            Run("toggle " + Beside("Show accomplished", 1));
             Assert.Contains(general, Screen);
             Assert.DoesNotContain(health, Screen);
-            ToggleAfter("Show accomplished");
+            Run("toggle " + Beside("Show accomplished", 1));
             Assert.Contains(health, Screen);
         }
 
@@ -190,8 +173,8 @@ namespace Cyneno.Tests
 
             SyncNow();
             Assert.False(item.TemporaryID);
-            Assert.Contains(FromServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Id == item.Id && i.Description == task);
-            Assert.Contains(FromServer<DFAItemHistory>(DFMAuthConstants.ItemHistorySelect), h => h.Iditem == item.Id && h.Created == 1);
+            Assert.Contains(OnServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Id == item.Id && i.Description == task);
+            Assert.Contains(OnServer<DFAItemHistory>(DFMAuthConstants.ItemHistorySelect), h => h.Iditem == item.Id && h.Created == 1);
 
             var count = Main(() => DFAItemModelManager.Instance.GetCount("task"));
             Type("What do you want to do?", "");
@@ -221,8 +204,8 @@ namespace Cyneno.Tests
             Tap("Done");
 
             SyncNow();
-            Assert.Contains(FromServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Description == deleted && i.Deleted == 1);
-            Assert.Contains(FromServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Description == kept && i.Deleted == 0);
+            Assert.Contains(OnServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Description == deleted && i.Deleted == 1);
+            Assert.Contains(OnServer<DFAItemModel>(DFMAuthConstants.ItemSelect), i => i.Description == kept && i.Deleted == 0);
         }
 
         [Fact]
@@ -242,7 +225,7 @@ namespace Cyneno.Tests
             Assert.True(priorities[0] < priorities[2] && priorities[2] < priorities[1], string.Join(",", priorities));
 
             SyncNow();
-            var server = FromServer<DFAItemModel>(DFMAuthConstants.ItemSelect);
+            var server = OnServer<DFAItemModel>(DFMAuthConstants.ItemSelect);
             Assert.Equal(priorities, names.Select(n => server.Single(i => i.Description == n).Priority));
         }
     }

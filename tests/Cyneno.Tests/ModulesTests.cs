@@ -8,11 +8,26 @@ namespace Cyneno.Tests
     /// <summary>
     /// The modules' own rules and their jobs against the server stand-in.
     /// </summary>
-    public class ModulesTests
+    public class ModulesTests : IDisposable
     {
+        // The app's own user, put back after each test so that the app's tests go on as that user.
+        private readonly Account _appAccount = DFMAuthManager.Instance.DFMAccount;
+        private readonly DFMAuthUser _appUser = DFMAuthManager.Instance.DFMUser;
+
         public ModulesTests()
         {
             CynenoFixture.Ensure();
+        }
+
+        public void Dispose()
+        {
+            DFMAuthManager.Instance.DFMAccount = _appAccount;
+            DFMAuthManager.Instance.DFMUser = _appUser;
+            if (_appAccount?.Properties.ContainsKey("access_token") == true)
+            {
+                DFMAuthAccountStore.DeleteAccountsAsync(DFMAuthConstants.AppNameCyneno).Wait();
+                DFMAuthAccountStore.SaveAsync(_appAccount, DFMAuthConstants.AppNameCyneno).Wait();
+            }
         }
 
         private static Account NewSocialAccount(string ssoid)

@@ -20,6 +20,7 @@ namespace Cyneno.Tests
         {
             var lines = Screen.Split('\n');
             int i = Array.FindIndex(lines, l => l.Contains(text));
+            Assert.True(i > 0, "no \"" + text + "\" on the screen:\n" + string.Join("\n", lines));
             Run("tap " + Regex.Match(lines[i - 1], @"^\s*\[(\d+)\] DFCImageButton: itemcheck").Groups[1].Value);
         }
 
@@ -42,6 +43,7 @@ namespace Cyneno.Tests
 
             AtMenu();
             Tap("menutodaygradient");
+            Tap("Habit {tap}");
             Check(habit);
             Pick("DatePicker", WeekAgo.ToString("yyyy-MM-dd"));
             Check(habit);

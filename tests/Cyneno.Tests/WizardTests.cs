@@ -1,4 +1,3 @@
-using System.Net.Http.Headers;
 using Cyneno.Modules.Auth;
 using Cyneno.Modules.Data;
 using Newtonsoft.Json.Linq;
@@ -74,7 +73,7 @@ namespace Cyneno.Tests
             {
                 SyncNow();
             }
-            var server = ServerItems();
+            var server = JArray.Parse(ServerPost(DFMAuthConstants.ItemSelect));
             Assert.Equal("wizard", (string)Assert.Single(server, o => (string)o["id"] == dream.Id)["origin"]);
             Assert.Equal(expected, server.Where(o => (string)o["iditem"] == dream.Id)
                 .Select(o => o["type"] + " " + o["description"]).OrderBy(s => s));
@@ -133,16 +132,6 @@ namespace Cyneno.Tests
             Assert.Equal(dreams, Dreams().Count);
             Assert.DoesNotContain("DFCWizardCreatedLayout", Screen);
             Tap("Button: Done");
-        }
-
-        /// <summary>The user's items as the server holds them.</summary>
-        private static JArray ServerItems()
-        {
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization =
-                new AuthenticationHeaderValue("Bearer", DFMAuthManager.Instance.DFMAccount.Properties["access_token"]);
-            var reply = http.PostAsync(CynenoFixture.ApiRoot + DFMAuthConstants.ItemSelect, null).Result;
-            return JArray.Parse(reply.Content.ReadAsStringAsync().Result);
         }
     }
 }
