@@ -98,7 +98,6 @@ namespace Cyneno.Tests
         /// </summary>
         public static void AtMenu()
         {
-            var top = TopLayout;
             Main(() => CynenoPopupLayout.Instance.ClosePopup());
             if (DFMAuthManager.Instance.DFMAccount?.Properties.ContainsKey("access_token") != true)
             {

@@ -185,7 +185,7 @@ namespace Cyneno.Tests
             WaitFor("Get started");
             Assert.Null(DFMAuthManager.Instance.DFMAccount);
             Assert.Empty(DFNotifier.Current.Requests);
-            Assert.False(File.ReadAllText(Path.Combine(CynenoFixture.DataFolder, "Documents", "accounts.json")).Contains("access_token"));
+            Assert.DoesNotContain("access_token", File.ReadAllText(Path.Combine(CynenoFixture.DataFolder, "Documents", "accounts.json")));
         }
     }
 }
