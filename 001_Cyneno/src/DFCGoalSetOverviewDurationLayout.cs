@@ -9,41 +9,24 @@ namespace Cyneno
     /// Overview section with the due date the goal set gets if created today: the template keeps
     /// its gap between registration and due date (as DFDWizardItemManager.AddWizardItem does).
     /// </summary>
-    public class DFCGoalSetOverviewDurationLayout : DFALayout
+    public class DFCGoalSetOverviewDurationLayout : DFCGoalSetOverviewSectionLayout
     {
-        private readonly Frame _card;
         private readonly Label _dueLabel;
 
         public DFCGoalSetOverviewDurationLayout()
-        {
-            _dueLabel = new Label
+            : this(new Label
             {
                 TextColor = DFTheme.ColorListDarkText,
                 FontFamily = DFUtility.GetRubikFontFamily(),
                 FontSize = CynenoDesignStats.StatsTaskCompletedGroupHeaderDateLabelFontSize.Value
-            };
-            _card = new Frame
-            {
-                BackgroundColor = Color.White,
-                HasShadow = false,
-                CornerRadius = (float)CynenoDesignOverview.DetailOverviewHeaderCornerRadius.Value,
-                Padding = CynenoDesignOverview.DetailOverviewMarginHorizontal.Value,
-                Content = new StackLayout
-                {
-                    Children =
-                    {
-                        new Label
-                        {
-                            Text = LocalString.Due_date_text,
-                            TextColor = DFTheme.ColorItemLightGrayText,
-                            FontFamily = DFUtility.GetRubikFontFamilyMedium(),
-                            FontSize = CynenoDesignOneTap.CategoryLabelFontSize.Value
-                        },
-                        _dueLabel
-                    }
-                }
-            };
-            Children.Add(_card);
+            })
+        {
+        }
+
+        private DFCGoalSetOverviewDurationLayout(Label dueLabel)
+            : base(LocalString.Due_date_text, dueLabel)
+        {
+            _dueLabel = dueLabel;
         }
 
         protected override void OnBindingContextChanged()
@@ -61,11 +44,5 @@ namespace Cyneno
             }
             catch (FormatException) { }
         }
-
-        protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
-            => _card.Measure(widthConstraint, heightConstraint);
-
-        protected override void LayoutChildren(double x, double y, double width, double height)
-            => _card.Layout(new Rectangle(x, y, width, height));
     }
 }

@@ -8,41 +8,23 @@ namespace Cyneno
     /// Overview section listing the goal set's milestones, habits or tasks (by type); hidden when
     /// the goal set has none of them.
     /// </summary>
-    public class DFCWizardRelatedItemsOverviewLayout : DFALayout
+    public class DFCWizardRelatedItemsOverviewLayout : DFCGoalSetOverviewSectionLayout
     {
         private readonly string _type;
-        private readonly Frame _card;
         private readonly StackLayout _itemStackLayout;
 
         public DFCWizardRelatedItemsOverviewLayout(string type)
+            : this(type, new StackLayout { Spacing = CynenoDesignItemDetail.DreamSubItemMarginVerticalSmall.Value })
+        {
+        }
+
+        private DFCWizardRelatedItemsOverviewLayout(string type, StackLayout itemStackLayout)
+            // No resource names milestones.
+            : base(type == DFConstants.ITEMTYPE_HABIT ? LocalString.Habit_text : type == DFConstants.ITEMTYPE_TASK ? LocalString.Task_text : "Milestone", itemStackLayout)
         {
             _type = type;
+            _itemStackLayout = itemStackLayout;
             IsVisible = false;
-
-            _itemStackLayout = new StackLayout { Spacing = CynenoDesignItemDetail.DreamSubItemMarginVerticalSmall.Value };
-            _card = new Frame
-            {
-                BackgroundColor = Color.White,
-                HasShadow = false,
-                CornerRadius = (float)CynenoDesignOverview.DetailOverviewHeaderCornerRadius.Value,
-                Padding = CynenoDesignOverview.DetailOverviewMarginHorizontal.Value,
-                Content = new StackLayout
-                {
-                    Children =
-                    {
-                        new Label
-                        {
-                            // No resource names milestones.
-                            Text = type == DFConstants.ITEMTYPE_HABIT ? LocalString.Habit_text : type == DFConstants.ITEMTYPE_TASK ? LocalString.Task_text : "Milestone",
-                            TextColor = DFTheme.ColorItemLightGrayText,
-                            FontFamily = DFUtility.GetRubikFontFamilyMedium(),
-                            FontSize = CynenoDesignOneTap.CategoryLabelFontSize.Value
-                        },
-                        _itemStackLayout
-                    }
-                }
-            };
-            Children.Add(_card);
         }
 
         protected override async void OnBindingContextChanged()
@@ -77,11 +59,5 @@ namespace Cyneno
             }
             IsVisible = items.Count > 0;
         }
-
-        protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
-            => _card.Measure(widthConstraint, heightConstraint);
-
-        protected override void LayoutChildren(double x, double y, double width, double height)
-            => _card.Layout(new Rectangle(x, y, width, height));
     }
 }
