@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Net.Http;
@@ -155,7 +156,7 @@ namespace Cyneno.Modules.Auth {
             };
 
             try {
-                HttpClient client = new HttpClient ();
+                using HttpClient client = new HttpClient ();
                 client.Timeout = new TimeSpan (0, 0, 60);
                 client.DefaultRequestHeaders.Accept.Add (new
                     MediaTypeWithQualityHeaderValue ("application/json"));
@@ -231,7 +232,7 @@ namespace Cyneno.Modules.Auth {
 
                     // Any stored account for the service is replaced by this one, which now
                     // carries the token and the ids that FindAccount reads back.
-                    DFMAuthAccountStore.DeleteAccountsAsync (DFMAuthConstants.AppNameCyneno);
+                    await DFMAuthAccountStore.DeleteAccountsAsync (DFMAuthConstants.AppNameCyneno);
                     await DFMAuthAccountStore.SaveAsync (DFMAccount, DFMAuthConstants.AppNameCyneno);
                     client.Dispose ();
                     return true;
@@ -255,7 +256,7 @@ namespace Cyneno.Modules.Auth {
             }
 
             try {
-                DateTime registered = DateTime.Parse (DFMUser.DateRegistered);
+                DateTime registered = DateTime.Parse (DFMUser.DateRegistered, null, DateTimeStyles.AdjustToUniversal);
 
                 var diff = DateTime.UtcNow - registered;
                 int days = diff.Days;
