@@ -40,7 +40,7 @@ namespace Cyneno
             }
             var load = ++_loadCount;
             var examples = await DFMDataExampleManager.Instance.GetViewModelsByTypeAndTagAsync(viewModel.Type, viewModel.AbsoluteCategory ?? "General");
-            // A copy: the manager refills its shared list when its background refresh arrives.
+            // A copy: the manager replaces its shared list when its background refresh arrives.
             examples = examples?.OrderBy(example => example.Priority).ToList();
             // A later call (another category or item) has taken over.
             if (load != _loadCount)

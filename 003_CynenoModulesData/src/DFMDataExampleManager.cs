@@ -34,8 +34,8 @@ namespace Cyneno.Modules.Data {
         /// Construct an instance
         /// </summary>
         private DFMDataExampleManager() {
-            // Sets up the shared list once. Later methods clear and refill this same list instead
-            // of replacing it.
+            // Sets up the shared list. Later methods replace it with a new list instead of changing
+            // it, so a list already handed to a caller is left as it is.
             DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels = new List<DFMDataExampleViewModel>();
         }
 
@@ -57,9 +57,9 @@ namespace Cyneno.Modules.Data {
                 // The null-conditional treats null like an empty result. Only a non-empty result
                 // replaces what is shown.
                 if (_models?.Count > 0) {
-                    // Cleared only after new data has arrived, so a failed fetch keeps the
+                    // Replaced only after new data has arrived, so a failed fetch keeps the
                     // previous view models.
-                    DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels.Clear();
+                    List<DFMDataExampleViewModel> _viewModels = new List<DFMDataExampleViewModel>();
 
                     foreach (DFMDataExampleModel _model in _models) {
                         DFMDataExampleViewModel _viewModel = new DFMDataExampleViewModel {
@@ -70,7 +70,7 @@ namespace Cyneno.Modules.Data {
                             Priority = _model.Priority
                         };
 
-                        DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels.Add(_viewModel);
+                        _viewModels.Add(_viewModel);
 
                         // The save is not awaited, so this method can return before the rows reach
                         // the local file.
@@ -78,6 +78,7 @@ namespace Cyneno.Modules.Data {
                             await DFMDataExampleDataStoreLocal.Instance.SaveItemAsync(_model);
                         });
                     }
+                    DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels = _viewModels;
 
                     return true;
                 }
@@ -99,7 +100,7 @@ namespace Cyneno.Modules.Data {
         private async Task<List<DFMDataExampleViewModel>> GenerateViewModelsFromModels(List<DFMDataExampleModel> _models) {
             // Null or empty input falls through to the base implementation.
             if (_models?.Count > 0) {
-                DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels.Clear();
+                List<DFMDataExampleViewModel> _viewModels = new List<DFMDataExampleViewModel>();
 
                 foreach (DFMDataExampleModel _model in _models) {
                     DFMDataExampleViewModel _viewModel = new DFMDataExampleViewModel {
@@ -110,10 +111,11 @@ namespace Cyneno.Modules.Data {
                         Priority = _model.Priority
                     };
 
-                    DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels.Add(_viewModel);
+                    _viewModels.Add(_viewModel);
                 }
+                DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels = _viewModels;
 
-                return DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels;
+                return _viewModels;
             }
             return await base.GetViewModelsAsync();
         }
@@ -149,8 +151,8 @@ namespace Cyneno.Modules.Data {
 
             DFMUtilityLog.LogLine("Example from Local : " + type + " " + tag);
 
-            // Background refresh, not awaited. When it succeeds it clears and refills the same
-            // ViewModels list the caller may already hold, and saves rows for later calls.
+            // Background refresh, not awaited. When it succeeds it replaces ViewModels with a new
+            // list, leaving the one returned here as it is, and saves rows for later calls.
             Task.Run(async () => {
                 return await GenerateViewModelsFromRemote(type, tag);
             });

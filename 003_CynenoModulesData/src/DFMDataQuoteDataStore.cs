@@ -159,8 +159,8 @@ namespace Cyneno.Modules.Data {
         }
 
         public override async Task<DFMDataQuoteModel> GetItemAsync(string id) {
-            // Returns the first quote of a fresh response.
-            if (await SelectQuote()) { return DFMDataBaseDataStore<DFMDataQuoteModel>.Models[0]; }
+            // Returns the quote with this id from a fresh response, or null when it has none.
+            if (await SelectQuote()) { return DFMDataBaseDataStore<DFMDataQuoteModel>.Models.FirstOrDefault(i => i.Id == id); }
             return null;
         }
     }

@@ -141,7 +141,7 @@ namespace Cyneno.Modules.Data {
                 var uri = DFMAuthConstants.APIRoot + DFMAuthConstants.SampleSelect;
                 // A client is created for each call with a 60-second timeout. A slower response
                 // throws TaskCanceledException, which the catch below receives.
-                var client = new HttpClient { Timeout = new TimeSpan(0, 0, 60) };
+                using var client = new HttpClient { Timeout = new TimeSpan(0, 0, 60) };
                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                 // This endpoint is called with the client id and client secret headers instead of
                 // the user account, so no sign-in is needed.
@@ -149,7 +149,7 @@ namespace Cyneno.Modules.Data {
                 client.DefaultRequestHeaders.Add("clientsecret", DFMAuthConstants.ClientSecret);
 
                 // A POST with no content, since the service reads everything from the headers.
-                var response = await client.PostAsync(uri, null);
+                using var response = await client.PostAsync(uri, null);
                 var responseText = await response.Content.ReadAsStringAsync();
 
                 // The status is checked before parsing. A non-success reply throws
@@ -163,6 +163,7 @@ namespace Cyneno.Modules.Data {
             }
             catch (Exception ex) {
                 ex.ToString();
+                return false;
             }
             return true;
         }
@@ -303,14 +304,14 @@ namespace Cyneno.Modules.Data {
                 var uri = DFMAuthConstants.APIRoot + DFMAuthConstants.SampleTagSelect;
                 // A new client with a 60-second timeout. A timeout throws TaskCanceledException,
                 // which the catch below receives.
-                var client = new HttpClient { Timeout = new TimeSpan(0, 0, 60) };
+                using var client = new HttpClient { Timeout = new TimeSpan(0, 0, 60) };
                 client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                 // Client credential headers are used, so the call does not depend on a signed-in
                 // account.
                 client.DefaultRequestHeaders.Add("clientid", DFMAuthConstants.ClientId);
                 client.DefaultRequestHeaders.Add("clientsecret", DFMAuthConstants.ClientSecret);
 
-                var response = await client.PostAsync(uri, null);
+                using var response = await client.PostAsync(uri, null);
                 var responseText = await response.Content.ReadAsStringAsync();
 
                 // Thrown before parsing, so a non-success reply leaves Models unchanged.
@@ -322,6 +323,7 @@ namespace Cyneno.Modules.Data {
             }
             catch (Exception ex) {
                 ex.ToString();
+                return false;
             }
             return true;
         }

@@ -119,6 +119,8 @@ namespace Cyneno.Tests
         {
             DFMAuthManager.Instance.DFMAccount = new Account();
             Assert.False(await DFMAuthManager.Instance.CheckToken());
+            Assert.NotNull(await DFMDataWizardItemDataStoreRemote.Instance.GetItemsAsync());
+            Assert.NotNull(await DFMDataWizardItemTagDataStoreRemote.Instance.GetItemsAsync());
 
             string root = DFMAuthConstants.APIRoot;
             DFMAuthConstants.APIRoot = CynenoFixture.StartServer("--clientsecret", "another-secret");
@@ -126,6 +128,9 @@ namespace Cyneno.Tests
             {
                 DFMAuthManager.Instance.DFMAccount = NewSocialAccount("module-2");
                 Assert.False(await DFMAuthManager.Instance.ProcessLoginAndGetAccessToken());
+                // A refused request gives no items, not those of an earlier request.
+                Assert.Null(await DFMDataWizardItemDataStoreRemote.Instance.GetItemsAsync());
+                Assert.Null(await DFMDataWizardItemTagDataStoreRemote.Instance.GetItemsAsync());
             }
             finally
             {
@@ -146,6 +151,9 @@ namespace Cyneno.Tests
             for (int i = 0; i < 50 && (await DFMDataQuoteDataStoreLocal.Instance.GetItemsAsync()).Count < 10; i++)
                 await Task.Delay(100);
             Assert.Equal(10, (await DFMDataQuoteDataStoreLocal.Instance.GetItemsAsync()).Count);
+
+            var last = (await DFMDataQuoteDataStoreRemote.Instance.GetItemsAsync()).Last();
+            Assert.Equal(last.Description, (await DFMDataQuoteDataStoreRemote.Instance.GetItemAsync(last.Id)).Description);
         }
 
         [Fact]
@@ -155,6 +163,15 @@ namespace Cyneno.Tests
             var examples = await DFMDataExampleManager.Instance.GetViewModelsByTypeAndTagAsync("habit", "Learning");
             Assert.Equal(new[] { "Read for 30 minutes", "Practise a new word" }, examples.Select(e => e.Description));
             Assert.All(examples, e => Assert.Equal("Learning", e.Tag));
+
+            // Once the rows are kept locally, the list handed out stays as it is when the background refresh comes in.
+            for (int i = 0; i < 50 && (await DFMDataExampleDataStoreLocal.Instance.GetItemsAsync("habit", "Learning")).Count < 2; i++)
+                await Task.Delay(100);
+            var shown = await DFMDataExampleManager.Instance.GetViewModelsByTypeAndTagAsync("habit", "Learning");
+            var before = shown.ToList();
+            for (int i = 0; i < 50 && shown == DFMDataBaseManager<DFMDataExampleViewModel>.ViewModels && shown.SequenceEqual(before); i++)
+                await Task.Delay(100);
+            Assert.Equal(before, shown);
         }
 
         [Fact]
