@@ -473,7 +473,7 @@ namespace Cyneno
 
             // Pulls server records afterwards. SelectItemHistory skips the download while any
             // failed upload is still flagged.
-            SelectItemHistory();
+            await SelectItemHistory();
 
             ItemHistoryDBUpdating = false;
         }

@@ -611,7 +611,7 @@ namespace Cyneno
 
         /// <summary>
         /// Selects only rows that pass this type's hide-accomplished and starred filters, judging
-        /// completion by Item.Accomplished for every type. Rows already selected are not written
+        /// completion as GetVisibleViewModelList does. Rows already selected are not written
         /// again. The type must be one of the five item types, because GetViewModelList returns
         /// null otherwise.
         /// </summary>
@@ -626,7 +626,7 @@ namespace Cyneno
             {
                 DFAItemViewModel viewModel = list[i];
 
-                if (hideAccomplished && viewModel.Item.Accomplished != 0)
+                if (hideAccomplished && (type == DFConstants.ITEMTYPE_TODAY ? viewModel.Checked : viewModel.Item.Accomplished) != 0)
                     continue;
 
                 if (starredOnly && viewModel.Item.Favorite == 0)

@@ -77,14 +77,6 @@ namespace Cyneno
 				return false;
 			}
 
-            viewModel.Idowner = DFMAuthManager.Instance.DFMUser.Id;
-            viewModel.Type = "dream";
-            viewModel.Priority = 0;
-            viewModel.Favorite = 0;
-            viewModel.Accomplished = 0;
-            viewModel.Deleted = 0;
-            viewModel.Active = 0;
-
             // A second tap on an item that is already stored returns false, so no duplicate is
             // added and Completed is not raised.
             if(DFAItemModelManager.Instance.Contains(viewModel.Item))
@@ -92,6 +84,14 @@ namespace Cyneno
                 DFLog.W("Protect double adding : " + viewModel.Description);
                 return false;
             }
+
+            viewModel.Idowner = DFMAuthManager.Instance.DFMUser.Id;
+            viewModel.Type = "dream";
+            viewModel.Priority = 0;
+            viewModel.Favorite = 0;
+            viewModel.Accomplished = 0;
+            viewModel.Deleted = 0;
+            viewModel.Active = 0;
 
             // The renumbering, the add and the database write happen under one lock on the item
             // manager, so the stored order includes the new item.

@@ -67,6 +67,7 @@ namespace Cyneno
                 IsClippedToBounds = true,
                 Padding = 0,
                 HasShadow = false,
+                IsVisible = false,
                 CornerRadius = (float)CynenoDesignOverview.OneTapAddButton.Height / 2,
                 Content = _progressImage
             };

@@ -81,6 +81,14 @@ namespace Cyneno
 				return false;
 			}
 
+			// This blocks a second save of the same item, for example from a repeated tap on
+			// complete.
+			if (DFAItemModelManager.Instance.Contains(itemViewModel.Item))
+			{
+				DFLog.W("Protect double adding : " + itemViewModel.Description);
+				return false;
+			}
+
 			itemViewModel.Idowner = DFMAuthManager.Instance.DFMUser.Id;
 			itemViewModel.Type = "habit";
 			itemViewModel.Priority = 0;
@@ -89,13 +97,6 @@ namespace Cyneno
 			itemViewModel.Deleted = 0;
 			itemViewModel.Active = 1;
 
-			// This blocks a second save of the same item, for example from a repeated tap on
-			// complete.
-			if (DFAItemModelManager.Instance.Contains(itemViewModel.Item))
-			{
-				DFLog.W("Protect double adding : " + itemViewModel.Description);
-				return false;
-			}
 			// Existing habits are renumbered 1..n in list order while the new one keeps priority
 			// 0. For example, three habits become 1, 2 and 3, and the new one is 0. The lock
 			// covers the renumbering and the insert together.

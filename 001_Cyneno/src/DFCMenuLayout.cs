@@ -534,14 +534,14 @@ namespace Cyneno {
                 _todayButtonStatus.Source = "menutodaypending";
                 // Not awaited, so DFAUpdate returns while the pulse runs. The busy flag in
                 // TodayAnimStartAsync drops starts that arrive mid-run.
-                Task.Run(async () => {
+                Device.BeginInvokeOnMainThread(async () => {
                     await TodayAnimStartAsync();
                 });
             }
             else if (status == -2) {
                 todayReminderString += "Get started.";
                 _todayButtonStatus.Source = "menutodayrightarrow";
-                Task.Run(async () => {
+                Device.BeginInvokeOnMainThread(async () => {
                     await TodayAnimStartAsync();
                 });
             }

@@ -48,13 +48,12 @@ namespace Cyneno
 				return;
 			}
 
-			// If today's quote is unavailable, the method returns before either notification is
-			// touched, so turning them off is not applied either.
-			if (await Modules.Data.DFMDataQuoteManagerV2.Instance.GetQuote(Modules.Auth.DFMAuthManager.Instance.GetTodayQuotePriority()) == null)
-				return;
+			// If today's quote is unavailable, the morning notification is left as it is; turning
+			// it off, the evening reminder and the save still apply.
+			var todayQuoteAvailable = await Modules.Data.DFMDataQuoteManagerV2.Instance.GetQuote(Modules.Auth.DFMAuthManager.Instance.GetTodayQuotePriority()) != null;
 
 			DFLog.W($"ResetNotificationsAsync start");
-			if (CynenoSetting.MorningNotificationEnabled)
+			if (CynenoSetting.MorningNotificationEnabled && todayQuoteAvailable)
 			{
 				var quote = await Modules.Data.DFMDataQuoteManagerV2.Instance.GetQuote(Modules.Auth.DFMAuthManager.Instance.GetTodayQuotePriority());
 
@@ -74,7 +73,7 @@ namespace Cyneno
 					DFNotifier.Current.EditDailyNotificationAsync(101, quoteTitle, quoteStr, CynenoSetting.MorningNotificationTime, _androidNotificationOptions);
 
 			}
-			else
+			else if (!CynenoSetting.MorningNotificationEnabled)
 			{
 				DFNotifier.Current.CancelNotificationAsync(101);
 			}
@@ -92,7 +91,7 @@ namespace Cyneno
 				DFNotifier.Current.CancelNotificationAsync(201);
 			}
 
-			// Settings are saved only when both early checks passed.
+			// Settings are saved only when a user is signed in.
 			CynenoLocalDB.Instance.SaveSetting();
 		}
 		private static string GetRandomReminderMessage()

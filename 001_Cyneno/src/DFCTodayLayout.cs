@@ -175,7 +175,7 @@ namespace Cyneno
             }
             // Overlay positions and quote opacity are reset directly rather than waiting for a
             // Scrolled event from this jump.
-            _collectionView.ScrollTo(_collectionViewHeader, position:ScrollToPosition.Start, animate:false);
+            _collectionView.ScrollTo(0, position:ScrollToPosition.Start, animate:false);
             _typeSelectLayout.TranslationY = 0d;
             _whiteBackground.TranslationY = 0d;
             _collectionViewShadowTop.IsVisible = false;
@@ -218,7 +218,7 @@ namespace Cyneno
                     // day is compared, so a due time of 18:30 matches the chosen date.
                     _collectionView.ItemsSource = DFAItemViewModelManager.Instance.GetVisibleViewModelList("task")
                         .Where(item => !String.IsNullOrWhiteSpace(item.Due) &&
-                                       DateTime.Parse(item.Due).Date == DFConstants.DateTimeHabitProgress.Date);
+                                       DateTime.Parse(item.Due).Date == DFConstants.DateTimeHabitProgress.Date).ToList();
                 }
                 catch (Exception e) {
                     DFLog.W($"Exception occured in DFCTodayLayout.DFAUpdate()\n{e}");
@@ -231,7 +231,7 @@ namespace Cyneno
             // The update runs before the scroll so the header already has its new height when the
             // list jumps to the top.
             DFAUpdate();
-            _collectionView.ScrollTo(_collectionViewHeader, position: ScrollToPosition.Start, animate: false);
+            _collectionView.ScrollTo(0, position: ScrollToPosition.Start, animate: false);
         }
 
         public override void DFAUpdate()

@@ -44,7 +44,7 @@ namespace Cyneno
                 {
                     try
                     {
-                        InitData();
+                        await InitData();
                         DFNFirebaseAnalyticsManager.Instance.SendEvent("df_info", "Email", DFMAuthManager.Instance.DFMUser.Email);
 
                         CynenoPageManager.Instance.Pop(DFCPurpleIntroLayout.Instance);
@@ -79,7 +79,7 @@ namespace Cyneno
             {
                 try
                 {
-                    InitData();
+                    await InitData();
                     DFNFirebaseAnalyticsManager.Instance.SendEvent("df_info", "Email", DFMAuthManager.Instance.DFMUser.Email);
 
                     CynenoPageManager.Instance.Pop(DFCPurpleIntroLayout.Instance);

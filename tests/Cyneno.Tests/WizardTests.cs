@@ -49,6 +49,8 @@ namespace Cyneno.Tests
             var before = Dreams();
             Tap("Learn to speak Spanish");
             WaitFor("Finish a beginner course");
+            // The progress bar shows only while a goal set is being created.
+            Assert.DoesNotContain("onetapaddbuttonprogress", Screen);
             Tap("Add to my plan");
             WaitFor("DFCWizardCreatedLayout");
             Tap("Button: Done");
