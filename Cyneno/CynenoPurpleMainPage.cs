@@ -146,7 +146,7 @@ namespace Cyneno
         }
 
         protected override bool OnBackButtonPressed() {
-            IPressBackButton layout = CynenoPurpleMainLayout.Instance as IPressBackButton;
+            IPressBackButton layout = CynenoPurpleMainLayout.Instance;
             // The layout may consume the back press; otherwise the default handling runs.
             if (layout.PressBackButton())
                 return true;

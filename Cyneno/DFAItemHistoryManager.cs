@@ -681,7 +681,7 @@ namespace Cyneno
             int dreamCount = NumDreamTotal();
             if (dreamCount != 0)
             {
-                percentCompleted = (double)NumDreamCompleted() / (double)dreamCount;
+                percentCompleted = (double)NumDreamCompleted() / dreamCount;
             }
             else
             {
@@ -773,7 +773,7 @@ namespace Cyneno
             int taskCount = NumTask(iddream);
             if (taskCount != 0)
             {
-                percentCompleted = (double)NumTaskCompleted(iddream) / (double)taskCount;
+                percentCompleted = (double)NumTaskCompleted(iddream) / taskCount;
             }
             else
             {
@@ -792,7 +792,7 @@ namespace Cyneno
 
             if (taskCount != 0)
             {
-                percentPastDue = (double)NumTaskPastDue(iddream) / (double)taskCount;
+                percentPastDue = (double)NumTaskPastDue(iddream) / taskCount;
             }
             else
             {
@@ -856,7 +856,7 @@ namespace Cyneno
             int habitCount = NumHabit(iddream);
             if (habitCount != 0)
             {
-                percentCompleted = (double)NumHabitFormed(iddream) / (double)habitCount;
+                percentCompleted = (double)NumHabitFormed(iddream) / habitCount;
             }
             else
             {

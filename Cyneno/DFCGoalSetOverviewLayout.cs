@@ -136,7 +136,7 @@ namespace Cyneno
             // main menu instead of the previous screen.
             if ((_wizardCreatedLayout?.IsVisible).GetValueOrDefault())
             {
-                CynenoPageManager.Instance.PopToLayout(CynenoSetting.IsVioletTheme ? (DFALayout)DFCVioletMenuLayout.Instance : DFCMenuLayout.Instance);
+                CynenoPageManager.Instance.PopToLayout(CynenoSetting.IsVioletTheme ? DFCVioletMenuLayout.Instance : DFCMenuLayout.Instance);
                 return true;
             }
 

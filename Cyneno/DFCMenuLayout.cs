@@ -402,7 +402,7 @@ namespace Cyneno {
                 // This is the only awaited animation, so the method finishes after it, 1500 ms
                 // later. Its end scale of 0.77 matches the resting scale ring 2 gets in the
                 // constructor.
-                await _todayButtonShadow2.ScaleTo((double)0.77, length:(uint)(duration * 0.5));
+                await _todayButtonShadow2.ScaleTo(0.77, length:(uint)(duration * 0.5));
             } catch (Exception e) {
                 DFLog.W($"TodayAnimStartAsync Exception occured.\n{e}");
             }

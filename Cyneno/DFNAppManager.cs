@@ -50,7 +50,7 @@ namespace Cyneno
                         CynenoPageManager.Instance.Pop(DFCPurpleIntroLayout.Instance);
                         // The cast gives both branches of the conditional the common type
                         // DFALayout.
-                        CynenoPageManager.Instance.Push(CynenoSetting.IsVioletTheme ? DFCVioletMenuLayout.Instance as DFALayout : DFCMenuLayout.Instance);
+                        CynenoPageManager.Instance.Push(CynenoSetting.IsVioletTheme ? DFCVioletMenuLayout.Instance : DFCMenuLayout.Instance);
                     }
                     catch
                     {
@@ -83,7 +83,7 @@ namespace Cyneno
                     DFNFirebaseAnalyticsManager.Instance.SendEvent("df_info", "Email", DFMAuthManager.Instance.DFMUser.Email);
 
                     CynenoPageManager.Instance.Pop(DFCPurpleIntroLayout.Instance);
-                    CynenoPageManager.Instance.Push(CynenoSetting.IsVioletTheme ? DFCVioletMenuLayout.Instance as DFALayout : DFCMenuLayout.Instance);
+                    CynenoPageManager.Instance.Push(CynenoSetting.IsVioletTheme ? DFCVioletMenuLayout.Instance : DFCMenuLayout.Instance);
                 }
                 catch
                 {
