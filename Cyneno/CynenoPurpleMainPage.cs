@@ -74,14 +74,14 @@ namespace Cyneno
             if(! (sender is CynenoPopupCallbackObject))
                 return;
 
-            CynenoPopupCallbackObject cbj = sender as CynenoPopupCallbackObject;
+            CynenoPopupCallbackObject callback = sender as CynenoPopupCallbackObject;
 
             // A cancel only refreshes the layout; a confirm with no selected item does nothing.
-            if (cbj.Result && SelectedItem != null)
+            if (callback.Result && SelectedItem != null)
             {
                 if (SelectedItem.Type == "dream")
                 {
-                    if(cbj.CheckBoxResult)
+                    if(callback.CheckBoxResult)
                     {
                         foreach(var viewModel in DFAItemViewModelManager.Instance.GetViewModelList("habit", SelectedItem.Id))
                         {
@@ -121,7 +121,7 @@ namespace Cyneno
                 CynenoPurpleMainLayout.Instance.RefreshLayout();
             }
 
-            else if (!cbj.Result)
+            else if (!callback.Result)
             {
                 CynenoPurpleMainLayout.Instance.RefreshLayout();
             }

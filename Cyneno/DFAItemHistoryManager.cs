@@ -555,7 +555,7 @@ namespace Cyneno
 
                 List<DFAItemHistory> selectedItemHistories = JsonConvert.DeserializeObject<List<DFAItemHistory>>(json);
 
-                bool bNew = false;
+                bool bFound = false;
                 // A null result leaves the local list unchanged.
                 if (selectedItemHistories != null)
                 {
@@ -565,16 +565,16 @@ namespace Cyneno
                         // Downloaded data must not be queued for upload again.
                         selectedItemHistory.UpdateDBRemote = false;
 
-                        bNew = false;
+                        bFound = false;
                         for (int j = 0; j < ItemHistoryList.Count; j++)
                         {
                             DFAItemHistory localItemHistory = ItemHistoryList[j];
                             // Records are matched by Id. A match is updated in place with
-                            // CopyFrom, so the same object stays in the list. bNew is true when
+                            // CopyFrom, so the same object stays in the list. bFound is true when
                             // such a match exists.
                             if (selectedItemHistory.Id == localItemHistory.Id)
                             {
-                                bNew = true;
+                                bFound = true;
 
                                 localItemHistory.CopyFrom(selectedItemHistory);
                                 selectedItemHistory.UpdateDBRemote = false;
@@ -583,7 +583,7 @@ namespace Cyneno
                         }
                         // Server records with no local match are appended. Local records missing
                         // from the response are kept, never removed here.
-                        if (!bNew)
+                        if (!bFound)
                         {
                             ItemHistoryList.Add(selectedItemHistory);
                             selectedItemHistory.UpdateDBRemote = false;
@@ -900,7 +900,7 @@ namespace Cyneno
         /// </summary>
         public int NumTaskAdded(DateTime from, DateTime to)
         {
-            int numCompleted = 0;
+            int numAdded = 0;
             List<DFAItemModel> tasks = DFAItemModelManager.Instance.GetItemModelList("task");
 
             foreach (DFAItemModel task in tasks)
@@ -913,13 +913,13 @@ namespace Cyneno
                     {
                         if (DateTime.Parse(itemHistories[j].Date) >= from && DateTime.Parse(itemHistories[j].Date) <= to && itemHistories[j].Created == 1)
                         {
-                            numCompleted++;
+                            numAdded++;
                         }
                     }
                     catch { }
                 }
             }
-            return numCompleted;
+            return numAdded;
         }
 
         /// <summary>

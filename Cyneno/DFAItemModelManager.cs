@@ -457,25 +457,25 @@ namespace Cyneno
             OVMItemList = DFAItemViewModelManager.Instance.GetViewModelList(type); 
             for (int i = 0; i < OVMItemList.Count; i++)
             {
-                bool remove = false;
+                bool found = false;
                 for (int j = 0; j < ItemList.Count; j++)
                 {
                     if (OVMItemList[i].Item == ItemList[j])
                     {
-                        remove = true;  // does NOT remove
+                        found = true;
                         break;
                     }
                 }
-                if (!remove)    // should remove
+                if (!found)
                 {
                     OVMDeleteItemList.Add(OVMItemList[i]);
                 }
             }
-            foreach (DFAItemViewModel obj in OVMDeleteItemList)
+            foreach (DFAItemViewModel viewModel in OVMDeleteItemList)
             {
-                if (OVMItemList.Contains(obj))
+                if (OVMItemList.Contains(viewModel))
                 {
-                    DFAItemViewModelManager.Instance.Remove(obj);
+                    DFAItemViewModelManager.Instance.Remove(viewModel);
                 }
             }
         }

@@ -91,24 +91,24 @@ namespace Cyneno
         /// <summary>
         /// Milestone and unknown types are ignored, so the getter's result for them never changes.
         /// </summary>
-        public void SetHideAccomplished(string type, bool flag)
+        public void SetHideAccomplished(string type, bool hide)
         {
             switch (type)
             {
                 case DFConstants.ITEMTYPE_TODAY:
-                    _hideAccomplishedToday = flag;
+                    _hideAccomplishedToday = hide;
                     break;
 
                 case DFConstants.ITEMTYPE_TASK:
-                    _hideAccomplishedTask = flag;
+                    _hideAccomplishedTask = hide;
                     break;
 
                 case DFConstants.ITEMTYPE_HABIT:
-                    _hideAccomplishedHabit = flag;
+                    _hideAccomplishedHabit = hide;
                     break;
 
                 case DFConstants.ITEMTYPE_DREAM:
-                    _hideAccomplishedDream = flag;
+                    _hideAccomplishedDream = hide;
                     break;
             }
         }
@@ -140,24 +140,24 @@ namespace Cyneno
             }
         }
 
-        public void SetStarredOnly(string type, bool flag)
+        public void SetStarredOnly(string type, bool starredOnly)
         {
             switch (type)
             {
                 case DFConstants.ITEMTYPE_TODAY:
-                    _starredOnlyToday = flag;
+                    _starredOnlyToday = starredOnly;
                     break;
 
                 case DFConstants.ITEMTYPE_TASK:
-                    _starredOnlyTask = flag;
+                    _starredOnlyTask = starredOnly;
                     break;
 
                 case DFConstants.ITEMTYPE_HABIT:
-                    _starredOnlyHabit = flag;
+                    _starredOnlyHabit = starredOnly;
                     break;
 
                 case DFConstants.ITEMTYPE_DREAM:
-                    _starredOnlyDream = flag;
+                    _starredOnlyDream = starredOnly;
                     break;
             }
         }

@@ -5,8 +5,8 @@ using Xamarin.Forms;
 namespace Cyneno
 {
     /// <summary>
-    /// Label that shrinks its font from cynenoFormLabelFontSize down to fontSizeIncrement (the
-    /// minimum) until the text fits width x height in at most maxLines lines.
+    /// Label that shrinks its font from maxFontSize down to minFontSize until the text fits
+    /// width x height in at most maxLines lines.
     /// </summary>
     public class DFCAutoSizeLabel : Label
     {
@@ -17,15 +17,15 @@ namespace Cyneno
         private readonly double _minFontSize;
         private readonly int _maxLines;
 
-        public DFCAutoSizeLabel(double width, double height, double cynenoFormLabelFontSize, double fontSizeIncrement, int maxLines = 1)
+        public DFCAutoSizeLabel(double width, double height, double maxFontSize, double minFontSize, int maxLines = 1)
         {
             _width = width;
             _height = height;
-            _maxFontSize = cynenoFormLabelFontSize;
-            _minFontSize = Math.Min(fontSizeIncrement, cynenoFormLabelFontSize);
+            _maxFontSize = maxFontSize;
+            _minFontSize = Math.Min(minFontSize, maxFontSize);
             _maxLines = maxLines;
             MaxLines = maxLines;
-            FontSize = cynenoFormLabelFontSize;
+            FontSize = maxFontSize;
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -16,10 +16,10 @@ namespace Cyneno
 
 		private static void DFCProgressPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
 		{
-			var v = (bindable as DFCDreamDetailRelatedMilestoneProgressLayout);
-			if (v != null)
+			var layout = (bindable as DFCDreamDetailRelatedMilestoneProgressLayout);
+			if (layout != null)
 			{
-				v.DFAUpdate();
+				layout.DFAUpdate();
 			}
 		}
 
@@ -82,18 +82,18 @@ namespace Cyneno
 
 		public override void DFAUpdate()
 		{
-			var v = this.BindingContext as DFAItemViewModel;
-			if (v == null)
+			var viewModel = this.BindingContext as DFAItemViewModel;
+			if (viewModel == null)
 			{
 				return;
 			}
 			// For any type other than "dream" the label keeps whatever text it last had.
-			if (v.Type != "dream")
+			if (viewModel.Type != "dream")
 			{
 				return;
 			}
-			var m = DFAItemModelManager.Instance.GetCount("milestone", v.Id);
-			if (m == 0)
+			var milestoneCount = DFAItemModelManager.Instance.GetCount("milestone", viewModel.Id);
+			if (milestoneCount == 0)
 			{
 				_progressLabel.Text = "0 / 0";
 				// Re-layout is requested on every update so the fill width follows a changed
@@ -101,8 +101,8 @@ namespace Cyneno
 				this.InvalidateLayout();
 				return;
 			}
-			var mc = DFAItemModelManager.Instance.GetCompletedCount("milestone", v.Id);
-			_progressLabel.Text = $"{mc} / {m}";
+			var completedCount = DFAItemModelManager.Instance.GetCompletedCount("milestone", viewModel.Id);
+			_progressLabel.Text = $"{completedCount} / {milestoneCount}";
 			this.InvalidateLayout();
 		}
 

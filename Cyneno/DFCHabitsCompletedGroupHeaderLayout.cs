@@ -19,7 +19,7 @@ namespace Cyneno
         /// Two spans in one label let the checked count and the total count carry different
         /// colours.
         /// </summary>
-        private readonly FormattedString _taskCountFormattedString;
+        private readonly FormattedString _habitCountFormattedString;
         private readonly Span _checkedCountSpan;
         private readonly Span _totalCountSpan;
 
@@ -68,7 +68,7 @@ namespace Cyneno
                 CharacterSpacing = CynenoDesignStats.StatsTaskCompletedGroupHeaderItemsLabelLetterSpacing
             };
 
-            _taskCountFormattedString = new FormattedString
+            _habitCountFormattedString = new FormattedString
             {
                 Spans = {_checkedCountSpan, _totalCountSpan}
             };
@@ -99,7 +99,7 @@ namespace Cyneno
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center,
                 MaxLines = 1,
-                FormattedText = _taskCountFormattedString
+                FormattedText = _habitCountFormattedString
             };
             Children.Add(_habitCountLabel);
 

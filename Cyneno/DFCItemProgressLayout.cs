@@ -17,10 +17,10 @@ namespace Cyneno
 
         static void DFCProgressPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            DFCItemProgressLayout slider = bindable as DFCItemProgressLayout;
-            if (slider != null)
+            DFCItemProgressLayout progressLayout = bindable as DFCItemProgressLayout;
+            if (progressLayout != null)
             {
-                slider.DFAUpdate();
+                progressLayout.DFAUpdate();
             }
         }
 

@@ -301,7 +301,7 @@ namespace Cyneno {
             _dreamButton = new DFCMenuButtonLayout("menudreambuttonlarge", "menudreamicon", Localization.LocalString.Dream_text, "0", "10");
             Children.Add(_dreamButton);
 
-            _statsButton.Clicked += OnProgressClicked;
+            _statsButton.Clicked += OnStatsClicked;
             
             var todayTapped = new TapGestureRecognizer();
             todayTapped.Tapped += OnTapTodayButton;
@@ -450,7 +450,7 @@ namespace Cyneno {
             }
         }
 
-        void OnProgressClicked(object sender, EventArgs args) {
+        void OnStatsClicked(object sender, EventArgs args) {
             DFNFirebaseAnalyticsManager.Instance.SendEvent("df_click_menu_stats");
             if (CynenoThemeSetting.Theme == CynenoThemeSetting.CynenoTheme.Purple) {
                 CynenoPageManager.Instance.Push(DFCStatsLayout.Instance);
@@ -575,13 +575,13 @@ namespace Cyneno {
         /// but _textName keeps its previous text.
         /// </summary>
         private void SetRandomGreetingMessage() {
-            var time = DateTime.Now.Hour;
+            var hour = DateTime.Now.Hour;
             DFCMessageWithPostfixArgs greetingArgs;
-            if (time >= 5 && time < 12) {
+            if (hour >= 5 && hour < 12) {
                 greetingArgs = GetRandomMorningGreetingArgs();
-            } else if (time >= 12 && time < 18) {
+            } else if (hour >= 12 && hour < 18) {
                 greetingArgs = GetRandomAfternoonGreetingArgs();
-            } else if (time >= 18 && time < 22) {
+            } else if (hour >= 18 && hour < 22) {
                 greetingArgs = GetRandomEveningGreetingArgs();
             } else {
                 greetingArgs = GetRandomNightGreetingArgs();

@@ -27,8 +27,8 @@ namespace Cyneno
             _oneTapTooltipLabel = new DFCAutoSizeLabel(
                 width: CynenoDesignMenu.OneTapWizardTooltipLabel.Width,
                 height: CynenoDesignMenu.OneTapWizardTooltipLabel.Height,
-                cynenoFormLabelFontSize: CynenoDesignMenu.OneTapWizardTooltipLabelFontSize.Value,
-                fontSizeIncrement: CynenoDesignMenu.OneTapWizardTooltipLabelFontSize.Value * .30,
+                maxFontSize: CynenoDesignMenu.OneTapWizardTooltipLabelFontSize.Value,
+                minFontSize: CynenoDesignMenu.OneTapWizardTooltipLabelFontSize.Value * .30,
                 maxLines: 2)
             {
                 BackgroundColor = Color.Transparent,

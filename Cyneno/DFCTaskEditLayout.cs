@@ -233,8 +233,8 @@ namespace Cyneno
             _backButton.Layout(CynenoDesignItemDetail.BackButton.RectangleInLayout(x, y));
             // For example, title Y 60, measured height 90 and margin 20 put the scroll area 170
             // below y. Its height is then height minus 170 minus BottomAction.Height.
-            double action_title_height = CynenoDesignItemDetail.DetailCommonEditTitle.Y + titleSize.Request.Height + CynenoDesignItemDetail.DreamSubItemMarginScrollVerticalTop.Value;
-            _contentScrollLayout.Layout(new Rectangle(x, y + action_title_height, width, height - action_title_height - CynenoDesignItemDetail.BottomAction.Height));
+            double scrollTop = CynenoDesignItemDetail.DetailCommonEditTitle.Y + titleSize.Request.Height + CynenoDesignItemDetail.DreamSubItemMarginScrollVerticalTop.Value;
+            _contentScrollLayout.Layout(new Rectangle(x, y + scrollTop, width, height - scrollTop - CynenoDesignItemDetail.BottomAction.Height));
             _actionLayout.Layout(CynenoDesignItemDetail.BottomAction.RectangleInLayoutFromBottom(x, y, width, height));
             base.LayoutChildren(x, y, width, height);
         }

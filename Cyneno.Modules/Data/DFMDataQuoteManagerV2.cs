@@ -57,17 +57,17 @@ namespace Cyneno.Modules.Data {
         private async Task<bool> TrySyncViewModelsFromLocalAndRemote() {
             // Both tasks start at once. The remote request runs even when local data is found, and
             // its result later replaces ViewModels and the local table.
-            Task<bool> IsGenerateViewModelFromLocalSuccessful = TryGenerateViewModelsFromLocal();
-            Task<bool> IsGenerateViewModelFromRemoteSuccessful = TryGenerateViewModelsFromRemote();
+            Task<bool> localTask = TryGenerateViewModelsFromLocal();
+            Task<bool> remoteTask = TryGenerateViewModelsFromRemote();
 
             // Local data decides the result. This returns true without waiting for the remote
             // task.
-            if (await IsGenerateViewModelFromLocalSuccessful) {
+            if (await localTask) {
                 return true;
             }
 
             // The remote result is awaited only when the local table is empty.
-            if (await IsGenerateViewModelFromRemoteSuccessful) {
+            if (await remoteTask) {
                 return true;
             }
 

@@ -55,14 +55,14 @@ namespace Cyneno.Modules.Data
             // Both sources are started together, so the remote fetch always runs, even when local
             // data is found. Local wins when it succeeds. The remote task still finishes on its
             // own, replaces ViewModels and saves to the local store.
-            var TryGenerateViewModelFromLocalTask = TryGenerateViewModelsFromLocal();
-            var IsGenerateViewModelFromRemoteSuccessful = TryGenerateViewModelsFromRemote();
+            var localTask = TryGenerateViewModelsFromLocal();
+            var remoteTask = TryGenerateViewModelsFromRemote();
 
 
-            if (await TryGenerateViewModelFromLocalTask)
+            if (await localTask)
                 return true;
 
-            if (await IsGenerateViewModelFromRemoteSuccessful)
+            if (await remoteTask)
                 return true;
 
             return false;
