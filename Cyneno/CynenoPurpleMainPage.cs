@@ -57,24 +57,21 @@ namespace Cyneno
             if (item == null)
                 return;
             SelectedItem = item;
-            string tempStr = item.Description;
             // The description is truncated before it is quoted in the confirmation message.
-            tempStr = DFCStringService.TruncateString(tempStr);
+            string description = DFCStringService.TruncateString(item.Description);
             // Only dream items get the checkbox, which lets the user also delete the dream's
             // habits and tasks.
             if (item.ViewType == "dream")
-                CynenoPopupLayout.Instance.DisplayAlertWithCheckBox("", "\"" + tempStr + "\" " + Localization.LocalString.delete_message, Localization.LocalString.delete_confirm_text, ThemePurple.PurpleCommonString.Cancel_text, Localization.LocalString.Delete_related_items_text, OnConfirmDelete);
+                CynenoPopupLayout.Instance.DisplayAlertWithCheckBox("", "\"" + description + "\" " + Localization.LocalString.delete_message, Localization.LocalString.delete_confirm_text, ThemePurple.PurpleCommonString.Cancel_text, Localization.LocalString.Delete_related_items_text, OnConfirmDelete);
             else
-                CynenoPopupLayout.Instance.DisplayAlert("", "\"" + tempStr + "\" " + Localization.LocalString.delete_message, Localization.LocalString.delete_confirm_text, ThemePurple.PurpleCommonString.Cancel_text, OnConfirmDelete);
+                CynenoPopupLayout.Instance.DisplayAlert("", "\"" + description + "\" " + Localization.LocalString.delete_message, Localization.LocalString.delete_confirm_text, ThemePurple.PurpleCommonString.Cancel_text, OnConfirmDelete);
         }
 
         void OnConfirmDelete(object sender, EventArgs e)
         {
             // Senders other than the popup callback object are ignored.
-            if(! (sender is CynenoPopupCallbackObject))
+            if(! (sender is CynenoPopupCallbackObject callback))
                 return;
-
-            CynenoPopupCallbackObject callback = sender as CynenoPopupCallbackObject;
 
             // A cancel only refreshes the layout; a confirm with no selected item does nothing.
             if (callback.Result && SelectedItem != null)

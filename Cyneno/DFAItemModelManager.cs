@@ -257,12 +257,9 @@ namespace Cyneno
             }
             try
             {
-                List<DFAItemModel> itemList = ItemList;
-
-                int count = itemList.Count(item => item.Deleted == 0
+                return ItemList.Count(item => item.Deleted == 0
                 && (idItem == null || item.Iditem == idItem)
                 && item.Type == type && item.Accomplished == 1);
-                return count;
             }
             catch (Exception ex)
             {
@@ -417,8 +414,7 @@ namespace Cyneno
         {
             for (int i = 0; i < ItemList.Count; i++)
             {
-                DFAItemModel itemModel = null;
-                itemModel = ItemList[i];    // copying an item;
+                DFAItemModel itemModel = ItemList[i];
                 if (itemModel.Iditem != null && FindItemModelByID(itemModel.Iditem) == null)
                 {
                     if (itemModel.Type == "milestone")
@@ -433,8 +429,7 @@ namespace Cyneno
             }
             for (int i = 0; i < ItemList.Count; i++)
             {
-                DFAItemModel itemModel = null;
-                itemModel = ItemList[i];    // copying an item;
+                DFAItemModel itemModel = ItemList[i];
                 DFAItemViewModelManager.Instance.AddViewModelByItem(itemModel);
             }
             // "today" is pruned on its own because it is a separate view list.
@@ -487,8 +482,7 @@ namespace Cyneno
             DFAItemModel model = null;
             for (int i = 0; i < ItemList.Count; i++)
             {
-                DFAItemModel inModel = null;
-                inModel = ItemList[i];
+                DFAItemModel inModel = ItemList[i];
                 if (inModel.ValidID == id)
                 {
                     model = inModel;

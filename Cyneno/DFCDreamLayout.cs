@@ -233,8 +233,7 @@ namespace Cyneno
             DFNFirebaseAnalyticsManager.Instance.SendEvent("df_view_dream_list");
             // View status is reset before the visible list is fetched.
             DFAItemViewModelManager.Instance.ResetViewStatus();
-            ObservableCollection<DFAItemViewModel> vmList = DFAItemViewModelManager.Instance.GetVisibleViewModelList("dream");
-            ItemListView.DFASource = vmList;
+            ItemListView.DFASource = DFAItemViewModelManager.Instance.GetVisibleViewModelList("dream");
             _tabBarLayout.OnAppearing();
             _sortLabel.OnAppearing();
             _addTooltipLayout.OnAppearing();

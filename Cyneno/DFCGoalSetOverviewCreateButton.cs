@@ -78,7 +78,7 @@ namespace Cyneno
             {
                 BackgroundColor = Color.FromHex("1affffff"),
                 IsClippedToBounds = true,
-                Padding = (Thickness)CynenoDesignOverview.OneTapAddIconPadding.Value,
+                Padding = CynenoDesignOverview.OneTapAddIconPadding.Value,
                 HasShadow = false,
                 CornerRadius = (float)CynenoDesignOverview.OneTapAddIcon.Height / 2,
                 Content = _oneTapIcon

@@ -118,12 +118,10 @@ namespace Cyneno
         /// </summary>
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
         {
-            double w, h;
-
             var size = new Size
             {
-                Width = w = DFDevice.DeviceWidth, // Note: this measure is used for listview cell.
-                Height = h = _descriptionLabel.Measure(CynenoDesignStats.StatsHabitCompletedItemDescription.Width, heightConstraint).Minimum.Height
+                Width = DFDevice.DeviceWidth, // Note: this measure is used for listview cell.
+                Height = _descriptionLabel.Measure(CynenoDesignStats.StatsHabitCompletedItemDescription.Width, heightConstraint).Minimum.Height
             };
 
             return new SizeRequest(size);

@@ -161,8 +161,7 @@ namespace Cyneno
 
 			// True means the habit was marked done and false means it was un-marked. Marking done
 			// sends two analytics events, a click and an archived view.
-			bool result = e.Result;
-			if (result)
+			if (e.Result)
 			{
 				DFNFirebaseAnalyticsManager.Instance.SendEvent(
 					"df_click_habit_done",

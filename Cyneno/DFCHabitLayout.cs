@@ -273,8 +273,7 @@ namespace Cyneno
 				"df_view_habit_list");
 
 			DFAItemViewModelManager.Instance.ResetViewStatus();
-			var itemViewModelList = DFAItemViewModelManager.Instance.GetVisibleViewModelList("habit");
-			this.ItemListView.DFASource = itemViewModelList;
+			this.ItemListView.DFASource = DFAItemViewModelManager.Instance.GetVisibleViewModelList("habit");
 			_tabBarLayout.OnAppearing();
 			_sortLabel.OnAppearing();
 			this.OnEditCancel(this, System.EventArgs.Empty);

@@ -149,12 +149,10 @@ namespace Cyneno
         /// </summary>
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
         {
-            double w, h;
-
             var size = new Size
             {
-                Width = w = DFDevice.DeviceWidth, // Note: this measure is used for listview cell.
-                Height = h = CynenoDesignStats.StatsTaskCompletedGroupHeaderItem.Height
+                Width = DFDevice.DeviceWidth, // Note: this measure is used for listview cell.
+                Height = CynenoDesignStats.StatsTaskCompletedGroupHeaderItem.Height
             };
 
             return new SizeRequest(size);

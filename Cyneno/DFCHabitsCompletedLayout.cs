@@ -58,10 +58,7 @@ namespace Cyneno
 
         private void LoadHistories()
         {
-            _historyWithDescriptionGroupByDurationList = null;
-
-            var toggledItemHistories = DFAItemHistoryManager.Instance.GetTodayHistoriesForStats(30);
-            _historyWithDescriptionGroupByDurationList = toggledItemHistories;
+            _historyWithDescriptionGroupByDurationList = DFAItemHistoryManager.Instance.GetTodayHistoriesForStats(30);
 
             _habitCompletedCollectionView.ItemsSource = _historyWithDescriptionGroupByDurationList;
         }

@@ -28,11 +28,10 @@ namespace Cyneno
         {
             this.BackgroundColor = Color.Transparent;
 
-            BoxView background = new BoxView();
-            background.BackgroundColor = DFTheme.ColorItemProgressBackground;
-            background.CornerRadius = CynenoDesignItem.DreamProgressHeightRequest.Value * 0.5;
+            _progressBackground = new BoxView();
+            _progressBackground.BackgroundColor = DFTheme.ColorItemProgressBackground;
+            _progressBackground.CornerRadius = CynenoDesignItem.DreamProgressHeightRequest.Value * 0.5;
 
-            _progressBackground = background;
             this.Children.Add(_progressBackground);
 
             _progressImage = new Image

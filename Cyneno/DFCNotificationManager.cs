@@ -82,9 +82,9 @@ namespace Cyneno
 			{
 				// Same add-or-edit rule as the morning notification, under id 201.
 				if (await DFNotifier.Current.GetNotificationRequestAsync(201) == null)
-					DFNotifier.Current.AddDailyNotificationAsync(201, "Daily progress reminder", $"{GetRandomReminderMessage()}", CynenoSetting.NightNotificationTime, _androidNotificationOptions);
+					DFNotifier.Current.AddDailyNotificationAsync(201, "Daily progress reminder", GetRandomReminderMessage(), CynenoSetting.NightNotificationTime, _androidNotificationOptions);
 				else
-					DFNotifier.Current.EditDailyNotificationAsync(201, "Daily progress reminder", $"{GetRandomReminderMessage()}", CynenoSetting.NightNotificationTime, _androidNotificationOptions);
+					DFNotifier.Current.EditDailyNotificationAsync(201, "Daily progress reminder", GetRandomReminderMessage(), CynenoSetting.NightNotificationTime, _androidNotificationOptions);
 			}
 			else
 			{

@@ -131,10 +131,9 @@ namespace Cyneno
         {
             var minSize = new Size();
             var size = new Size();
-            var width = 0.0;
             // Width is the label's own width; the width constraint is not used. Height is always
             // the fixed row height.
-            width += _categoryLabel.Measure(DFDevice.DeviceWidth, CynenoDesignOneTap.CategorySelectLayout.Height).Request.Width;
+            var width = _categoryLabel.Measure(DFDevice.DeviceWidth, CynenoDesignOneTap.CategorySelectLayout.Height).Request.Width;
             minSize.Width = size.Width = width;
 
             minSize.Height = size.Height = CynenoDesignOneTap.CategorySelectLayout.Height;

@@ -184,8 +184,7 @@ namespace Cyneno
             if (itemViewModel == null)
                 return;
 
-            string description = itemViewModel.Description;
-            description = DFCStringService.TruncateString(description);
+            string description = DFCStringService.TruncateString(itemViewModel.Description);
             CynenoPopupLayout.Instance.DisplayAlert("", "\"" + description + "\" " + Cyneno.Localization.LocalString.delete_message,
                 Cyneno.Localization.LocalString.delete_confirm_text,
                 PurpleCommonString.Cancel_text,
@@ -198,12 +197,12 @@ namespace Cyneno
         /// </summary>
         public void OnDeleteConfirmed(object sender, EventArgs e)
         {
-            if (!(sender is CynenoPopupCallbackObject))
+            if (!(sender is CynenoPopupCallbackObject callback))
                 return;
             var itemViewModel = BindingContext as DFAItemViewModel;
             if (itemViewModel == null)
                 return;
-            if (((CynenoPopupCallbackObject)sender).Result)
+            if (callback.Result)
             {
                 itemViewModel.Deleted = 1;
                 CynenoPageManager.Instance.Pop(this);

@@ -274,9 +274,7 @@ namespace Cyneno
         {
             DFNFirebaseAnalyticsManager.Instance.SendEvent("df_view_task_list");
             DFAItemViewModelManager.Instance.ResetViewStatus();
-            ObservableCollection<DFAItemViewModel> item =
-                DFAItemViewModelManager.Instance.GetVisibleViewModelList("task");
-            ItemListView.DFASource = item;
+            ItemListView.DFASource = DFAItemViewModelManager.Instance.GetVisibleViewModelList("task");
             _tabBarLayout.OnAppearing();
             _sortLabel.OnAppearing();
 

@@ -176,17 +176,15 @@ namespace Cyneno
                 await SelectWizardItems();
             }
 
-            string seletctedType = DFConstants.ITEMTYPE_DREAM;
             List<DFMDataWizardItemViewModel> resultList = new List<DFMDataWizardItemViewModel>();
-            List<DFMDataWizardItemViewModel> wizardItemViewModelList = WizardItemList;
 
             DFMUtilityLog.LogLine("(GetDream)Wizard items count : " + WizardItemList.Count.ToString());
 
 
-            foreach (DFMDataWizardItemViewModel wizardItemViewModel in wizardItemViewModelList)
+            foreach (DFMDataWizardItemViewModel wizardItemViewModel in WizardItemList)
             {
                 // Filers unnecesary viewModel
-                if (wizardItemViewModel.Deleted == 0 && wizardItemViewModel.Type == seletctedType)
+                if (wizardItemViewModel.Deleted == 0 && wizardItemViewModel.Type == DFConstants.ITEMTYPE_DREAM)
                 {
                     resultList.Add(wizardItemViewModel);
                 }
@@ -257,12 +255,10 @@ namespace Cyneno
             {
                 List<DFMDataWizardItemViewModel> wizardItemViewModelList = await DFMDataWizardItemManagerV2.Instance.GetRelatedViewModelsAsync(idItem);
 
-                var result = wizardItemViewModelList.Where(item =>
+                return wizardItemViewModelList.Where(item =>
                 {
                     return (item.Deleted == 0 && item.Iditem == idItem);
                 }).ToList();
-
-                return result;
             }
             catch(Exception e)
             {
