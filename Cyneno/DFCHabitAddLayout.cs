@@ -55,7 +55,7 @@ namespace Cyneno
 					return true;
 				}
 
-				if ((Convert.ToInt32(itemViewModel.Dayofweek) & 0b1111111) != 0)
+				if ((Convert.ToInt32(itemViewModel.Dayofweek) & DFCHabitRepeatDaysLayout.DayBits) != 0)
 				{
 					return true;
 				}

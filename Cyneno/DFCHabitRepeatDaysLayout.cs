@@ -12,7 +12,7 @@ namespace Cyneno
     /// </summary>
     public class DFCHabitRepeatDaysLayout : DFCItemDetailBoundLayout
     {
-        private const int DayBits = 0b1111111;
+        internal const int DayBits = 0b1111111;
 
         private readonly bool _openPopup;
         private readonly Label _captionLabel;

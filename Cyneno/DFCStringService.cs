@@ -25,7 +25,7 @@ namespace Cyneno
         {
             // Day bit order: bit 0 = Monday, 1 = Tuesday, ... 5 = Saturday, 6 = Sunday (higher bits ignored).
             int.TryParse(dayofweek, out int mask);
-            mask &= 0b1111111;
+            mask &= DFCHabitRepeatDaysLayout.DayBits;
             switch (mask)
             {
                 case 0:
