@@ -592,9 +592,9 @@ namespace Cyneno
                 }
 
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
-                e2.ToString();
+                e.ToString();
             }
 
             // Also true when the request or parsing threw. False only when uploads are pending or

@@ -626,31 +626,31 @@ namespace Cyneno
                 {
                     List<DFAItemTagModel> returnObjects = JsonConvert.DeserializeObject<List<DFAItemTagModel>>(contents);
                     bool bFound = false;
-                    DFAItemTagModel targetItem = null;
+                    DFAItemTagModel targetTag = null;
 
                     if (returnObjects != null)
                     {
                         for (int i = 0; i < returnObjects.Count; i++)
                         {
-                            targetItem = returnObjects[i];
-                            targetItem.UpdateDBRemote = false;
+                            targetTag = returnObjects[i];
+                            targetTag.UpdateDBRemote = false;
                             bFound = false;
                             for (int j = 0; j < ItemTagList.Count; j++)
                             {
-                                DFAItemTagModel itemModel = ItemTagList[j];
-                                if (targetItem.Id == itemModel.Id)
+                                DFAItemTagModel tagModel = ItemTagList[j];
+                                if (targetTag.Id == tagModel.Id)
                                 {
                                     bFound = true;
-                                    itemModel.CopyFrom(targetItem);
-                                    targetItem.UpdateDBRemote = false;
+                                    tagModel.CopyFrom(targetTag);
+                                    targetTag.UpdateDBRemote = false;
                                     break;
                                 }
                             }
 
                             if (!bFound)
                             {
-                                ItemTagList.Add(targetItem);
-                                targetItem.UpdateDBRemote = false;
+                                ItemTagList.Add(targetTag);
+                                targetTag.UpdateDBRemote = false;
                             }
                         }
                     }
