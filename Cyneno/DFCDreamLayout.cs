@@ -1,5 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
 using Cyneno.Localization;
 using Cyneno.Modules.Auth;
 using Xamarin.Forms;
